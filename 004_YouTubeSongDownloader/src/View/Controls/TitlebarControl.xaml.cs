@@ -1,0 +1,19 @@
+namespace YouTubeSongDownloader.View.Controls
+{
+    using System.Windows;
+    using System.Windows.Controls;
+
+    using YouTubeSongDownloader.ViewModel.Commands;
+    using AbLanguage;
+
+    public partial class TitlebarControl : UserControl
+    {
+        /// <summary>
+        /// Loads the markup only; there is no further logic.
+        /// </summary>
+        public TitlebarControl()
+        {
+            InitializeComponent();
+        }
+    }
+}
