@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Windows;
+
+namespace AbCommons.Collections
+{
+    /// <summary>
+    /// An observable collection that worker threads may change and enumerate: changes are made
+    /// under a lock, and change notifications are raised on the GUI thread when there is one.
+    /// </summary>
+    public class ThreadSafeObservableCollection<T> : ObservableCollection<T>
+    {
+        private readonly object _lock = new object();
+
+        protected override void InsertItem(int index, T item)
+        {
+            lock (_lock) base.InsertItem(index, item);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            lock (_lock) base.RemoveItem(index);
+        }
+
+        protected override void SetItem(int index, T item)
+        {
+            lock (_lock) base.SetItem(index, item);
+        }
+
+        protected override void ClearItems()
+        {
+            lock (_lock) base.ClearItems();
+        }
+
+        public new IEnumerator<T> GetEnumerator()
+        {
+            lock (_lock) return new List<T>(Items).GetEnumerator();
+        }
+
+        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
+        {
+            var dispatcher = Application.Current == null ? null : Application.Current.Dispatcher;
+            if (dispatcher == null || dispatcher.CheckAccess())
+                base.OnCollectionChanged(e);
+            else
+                dispatcher.Invoke(() => base.OnCollectionChanged(e));
+        }
+    }
+}
