@@ -2,7 +2,6 @@ using AbDefault.ViewModel.Commands;
 
 
 using AbMediaPlayer2.ViewModel.Commands;
-using AbDefault.ViewModel.ViewModels;
 using AbMediaPlayer2.ViewModel.ViewModels;
 
 namespace AbMediaPlayer2.Helper

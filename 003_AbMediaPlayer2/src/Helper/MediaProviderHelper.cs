@@ -1,5 +1,3 @@
-using AbDefault.ViewModel.ViewModels;
-
 using AbLog;
 
 using AbMediaPlayer2.AsyncWorker;

@@ -1,18 +1,19 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using System.ComponentModel;
-using System.Windows;
+using System.Threading;
 
 namespace AbCommons.Collections
 {
     /// <summary>
     /// An observable collection that worker threads may change and enumerate: changes are made
-    /// under a lock, and change notifications are raised on the GUI thread when there is one.
+    /// under a lock, and change notifications are raised on the thread that created the collection
+    /// (the GUI thread, when it has a synchronization context).
     /// </summary>
     public class ThreadSafeObservableCollection<T> : ObservableCollection<T>
     {
         private readonly object _lock = new object();
+        private readonly SynchronizationContext _context = SynchronizationContext.Current;
 
         protected override void InsertItem(int index, T item)
         {
@@ -41,11 +42,10 @@ namespace AbCommons.Collections
 
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
-            var dispatcher = Application.Current == null ? null : Application.Current.Dispatcher;
-            if (dispatcher == null || dispatcher.CheckAccess())
+            if (_context == null || _context == SynchronizationContext.Current)
                 base.OnCollectionChanged(e);
             else
-                dispatcher.Invoke(() => base.OnCollectionChanged(e));
+                _context.Send(state => base.OnCollectionChanged(e), null);
         }
     }
 }

@@ -1,0 +1,23 @@
+using System;
+
+namespace TelbeDex.Annotations
+{
+    /// <summary>
+    /// Marks a method that raises INotifyPropertyChanged.PropertyChanged for the property whose
+    /// name it is given (a hint for code analysis; it changes nothing at run time).
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
+    {
+        public NotifyPropertyChangedInvocatorAttribute()
+        {
+        }
+
+        public NotifyPropertyChangedInvocatorAttribute(string parameterName)
+        {
+            ParameterName = parameterName;
+        }
+
+        public string ParameterName { get; private set; }
+    }
+}

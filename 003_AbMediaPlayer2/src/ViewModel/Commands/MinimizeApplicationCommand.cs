@@ -1,0 +1,28 @@
+using System;
+using System.Windows;
+using System.Windows.Input;
+
+namespace AbMediaPlayer2.ViewModel.Commands
+{
+    /// <summary>
+    /// Minimizes the window given as parameter, else the main window.
+    /// </summary>
+    public class MinimizeApplicationCommand : ICommand
+    {
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public void Execute(object parameter)
+        {
+            Window window = parameter as Window ?? Application.Current.MainWindow;
+            if (window != null)
+            {
+                window.WindowState = WindowState.Minimized;
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for the Meta.Vlc package (not on NuGet): a loaded media file.
+using System;
+
+namespace Meta.Vlc
+{
+    /// <summary>
+    /// A media file loaded into a player; its duration is known once the file is opened.
+    /// </summary>
+    public class VlcMedia
+    {
+        public VlcMedia(string path)
+        {
+            Path = path;
+        }
+
+        public string Path { get; private set; }
+
+        public TimeSpan Duration { get; internal set; }
+
+        public override string ToString()
+        {
+            return Path;
+        }
+    }
+}
