@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using ABSchirmfoto;
 using XDMessaging.Entities.Listeners;
 using XDMessaging;
 using System.Threading;
@@ -88,11 +87,11 @@ namespace SchirmfotoTests
             {
                 // Failures are reported as inconclusive rather than failed, since they depend on
                 // the network.
-                NUnit.Framework.Assert.Inconclusive("Exception in ReportUpdateXmlProblems: " + ex.ToString());
+                Assert.Inconclusive("Exception in ReportUpdateXmlProblems: " + ex.ToString());
             }
             if (!String.IsNullOrWhiteSpace(call.Problems))
             {
-                NUnit.Framework.Assert.Inconclusive("Problems while making the AbApiCall: " + call.Problems);
+                Assert.Inconclusive("Problems while making the AbApiCall: " + call.Problems);
             }
         }
 
@@ -118,7 +117,7 @@ namespace SchirmfotoTests
             }
             catch (Exception ex)
             {
-                NUnit.Framework.Assert.Inconclusive("Exception in ReportUpdateXmlProblems: " + ex.ToString());
+                Assert.Inconclusive("Exception in ReportUpdateXmlProblems: " + ex.ToString());
             }
         }
 

@@ -1,5 +1,4 @@
 using System;
-using ABSchirmfoto;
 using NUnit.Framework;
 using AbSettings;
 using AbCommonsWPF.Helper;

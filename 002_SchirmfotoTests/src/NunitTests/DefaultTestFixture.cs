@@ -5,7 +5,6 @@ using NUnit.Framework;
 using System.IO;
 using System.Security.Cryptography;
 using AbSettings;
-using AbCommonsWPF.App;
 using AbFlexTrans;
 using AbCommons.Collections;
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -7,9 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using YouTubeSongDownloader.Model.Ffmpeg;
-using YouTubeSongDownloader.ViewModel;
 using ZetaLongPaths;
 
 namespace YouTubeSongDownloader.Model

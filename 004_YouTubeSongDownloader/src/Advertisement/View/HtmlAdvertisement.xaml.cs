@@ -80,6 +80,14 @@ namespace YouTubeSongDownloader.Advertisement.View
             RemoveBorder();
         }
 
+        /// <summary>
+        /// Keeps script errors of the page from showing error dialogs.
+        /// </summary>
+        private void DisableError()
+        {
+            InvokeJavaScript(DisableScriptError);
+        }
+
         private void RemoveScrollbar()
         {
             InvokeJavaScript("document.documentElement.style.overflow = 'hidden'");

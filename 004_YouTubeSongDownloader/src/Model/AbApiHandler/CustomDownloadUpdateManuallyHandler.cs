@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Windows;
 using AbApi.Models;
 using AbCommons.Helper;
-using YouTubeSongDownloader.Properties;
 
 namespace YouTubeSongDownloader.Model.AbApiHandler
 {

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using YouTubeSongDownloader.Annotations;
-using YouTubeSongDownloader.ViewModel.Commands;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
 using YouTubeSongDownloader.ViewModel.ViewModels;
 

@@ -3,10 +3,9 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using AbCommons.Helper;
 using KKCore.Model;
 using YouTubeSongDownloader.Annotations;
-using YouTubeSongDownloader.Model.StateMaschiene;
+using static YouTubeSongDownloader.Model.StateMaschiene;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
 using YouTubeSongDownloader.ViewModel.ViewModels;
 

@@ -1,13 +1,6 @@
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using Artefact.Animation;
-using YouTubeSongDownloader.Annotations;
-using YouTubeSongDownloader.Model.Download.CommandExecutor;
-using YouTubeSongDownloader.Model.Download.StatusAdapter;
-using YouTubeSongDownloader.Model.History;
-using AbCommons.Helper;
-using YouTubeSongDownloader.Model.Download;
 
 namespace YouTubeSongDownloader.View.Controls
 {

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using AbCommons.Helper;
-using AbCommons.SimpleMvvm.Model;
 using AbGui.Util;
 using Artefact.Animation;
 using YouTubeSongDownloader.ViewModel.ValueObjects;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows;
-using YouTubeSongDownloader.Model.StateMaschiene;
+using static YouTubeSongDownloader.Model.StateMaschiene;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
 using YouTubeSongDownloader.ViewModel.ViewModels;
 

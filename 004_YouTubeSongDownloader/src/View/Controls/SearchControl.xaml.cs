@@ -11,7 +11,6 @@ using AbCommons.Helper;
 using AbGui.Util;
 using KKCore.Model;
 using YouTubeSongDownloader.ViewModel.Commands;
-using YouTubeSongDownloader.ViewModel.Enums;
 using YouTubeSongDownloader.ViewModel.ViewModels;
 
 #endregion

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PrideTia.Model.DataTransferObjects;
-using PrideTia.Model.Enums;
 using PrideTia.ViewModel.ValueObjects;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
 using System.Linq;

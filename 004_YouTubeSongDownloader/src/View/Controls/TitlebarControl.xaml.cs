@@ -3,9 +3,6 @@ namespace YouTubeSongDownloader.View.Controls
     using System.Windows;
     using System.Windows.Controls;
 
-    using YouTubeSongDownloader.ViewModel.Commands;
-    using AbLanguage;
-
     public partial class TitlebarControl : UserControl
     {
         /// <summary>

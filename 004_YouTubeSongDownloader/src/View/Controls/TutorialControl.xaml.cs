@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Artefact.Animation;
-using KKCore;
 
 namespace YouTubeSongDownloader.View.Controls
 {

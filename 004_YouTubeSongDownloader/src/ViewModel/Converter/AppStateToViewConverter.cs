@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using KKCore.Model;
-using YouTubeSongDownloader.Model.StateMaschiene;
+using static YouTubeSongDownloader.Model.StateMaschiene;
 using YouTubeSongDownloader.ViewModel.ViewModels;
 
 namespace YouTubeSongDownloader.ViewModel.Converter

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Windows.Data;
 using KKCore;
 using KKCore.Model;
-using YouTubeSongDownloader.Model.StateMaschiene;
+using static YouTubeSongDownloader.Model.StateMaschiene;
 using YouTubeSongDownloader.ViewModel.Commands;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
 

@@ -5,15 +5,12 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows;
 using System.Windows.Media.Imaging;
 using AbCommons.Commands;
 using AbCommons.Helper;
 using AbCommons.ViewModels;
-using AbLog;
 using AbMusic;
 using AbMusic.Model;
-using Newtonsoft.Json;
 using YouTubeSongDownloader.ViewModel.ViewModels;
 #endregion
 

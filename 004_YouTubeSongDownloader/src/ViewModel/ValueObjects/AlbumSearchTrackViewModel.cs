@@ -9,7 +9,6 @@ using AbCommons.Helper;
 using AbCommons.ViewModels;
 using AbLog;
 using AbMusic.Model;
-using Newtonsoft.Json.Converters;
 using YouTubeSongDownloader.ViewModel.ViewModels;
 #endregion
 

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using AbCommons.Commands;
 using AbCommons.Helper;
 using AbCommons.ViewModels;
-using AbFileSystem.Annotations;
 using AbMusic;
 using YouTubeSongDownloader.ViewModel.ViewModels;
 

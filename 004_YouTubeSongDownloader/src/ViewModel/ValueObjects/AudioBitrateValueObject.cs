@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using AbDownloader.Util;
 using TelbeDex.Annotations;
 using YouTubeSongDownloader.Model.Ffmpeg;
 

@@ -1,6 +1,3 @@
-using AbLanguage;
-using AbLog;
-
 namespace YouTubeSongDownloader.ViewModel.ValueObjects
 {
     /// <summary>

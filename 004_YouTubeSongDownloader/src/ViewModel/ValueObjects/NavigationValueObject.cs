@@ -4,13 +4,11 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AbCommons.Helper;
 using TelbeDex.View.Icons;
 using KKCore.Model;
 using YouTubeSongDownloader.Annotations;
-using YouTubeSongDownloader.Model.StateMaschiene;
+using static YouTubeSongDownloader.Model.StateMaschiene;
 using YouTubeSongDownloader.View.Icon;
-using YouTubeSongDownloader.ViewModel.ViewModels;
 using BaseCommands = KKCore.ViewModel.Commands.BaseCommands;
 
 namespace YouTubeSongDownloader.ViewModel.ValueObjects

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using System.Xml.Serialization;
-using YouTubeSongDownloader.Model.Ffmpeg;
 
 namespace YouTubeSongDownloader.ViewModel.ValueObjects
 {

@@ -4,11 +4,8 @@ using System.ComponentModel;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
-using AbCommons.Converter;
-using AbFileSystem;
 using AbLanguage.ViewModels;
 using KKCore;
-using YouTubeSongDownloader.Model.Ffmpeg;
 using CodecInfo = YouTubeSongDownloader.Model.Ffmpeg.CodecInfo;
 
 namespace YouTubeSongDownloader.ViewModel.ValueObjects
@@ -274,9 +271,9 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
                 // selection.
                 if (Equals(value, this._audioFormat)) { return; }
 
-                // Null, Unknown or Null formats are logged with a stack trace and replaced by a
+                // Null, Unknown or None formats are logged with a stack trace and replaced by a
                 // new MP3 object, which is not the instance held in AudioFormats.
-                if (value == null || value.Format == CodecInfo.AudioFormatType.Unknown || value.Format == CodecInfo.AudioFormatType.Null)
+                if (value == null || value.Format == CodecInfo.AudioFormatType.Unknown || value.Format == CodecInfo.AudioFormatType.None)
                 {
                     AbLog.Log.Instance.Error("This Audioformat should not happen" + Environment.NewLine + new System.Diagnostics.StackTrace());
                     value = new AudioFormatValueObject { Format = CodecInfo.AudioFormatType.MP3 };
@@ -295,7 +292,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
                 // The value must not be null, because Format is read before any check. The
                 // fallback rewrites Format on the passed object itself, so an instance shared with
                 // VideoFormats changes too.
-                if (value.Format == CodecInfo.VideoFormatType.Unknown || value.Format == CodecInfo.VideoFormatType.Null)
+                if (value.Format == CodecInfo.VideoFormatType.Unknown || value.Format == CodecInfo.VideoFormatType.None)
                 {
                     AbLog.Log.Instance.Error("This Videoformat should not happen" + Environment.NewLine + new System.Diagnostics.StackTrace());
                     value.Format = CodecInfo.VideoFormatType.Mpeg4;

@@ -1,14 +1,11 @@
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Windows;
 using System.Xml.Serialization;
 using AbCommons.Helper;
 using AbDownloader.Annotations;
 using PrideTia.Model.DataTransferObjects;
-using YouTubeSongDownloader.View.Icon;
 using YouTubeSongDownloader.ViewModel.ViewModels;
 
 namespace YouTubeSongDownloader.ViewModel.ValueObjects

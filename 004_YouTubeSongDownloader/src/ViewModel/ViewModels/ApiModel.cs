@@ -5,16 +5,12 @@ using System.IO;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using System.Windows;
 using System.Windows.Media.Imaging;
 using AbCommons.Helper;
-using AbGui.Controls.Icons;
 using PrideTia.Model.DataTransferObjects;
-using KKCore;
 using Newtonsoft.Json;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
 using YouTubeSongDownloader.ViewModel.ValueObjects.TopSongsJsonTypes;
-using MenuItem = AbGui.Controls.Buttons.MenuItem;
 
 namespace YouTubeSongDownloader.ViewModel.ViewModels
 {

@@ -143,7 +143,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                 }
 
 
-                if (item.PostProcessValueObject.TargetMedia == PostProcessValueObject.Target.MusicOnly
+                if (item.PostProcessValueObject.TargetMedia == PostProcessValueObject.Target.Music
                     || item.PostProcessValueObject.TargetMedia == PostProcessValueObject.Target.MusicAndVideo)
                 {
                     var audioFile = string.Empty;
@@ -670,7 +670,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
             // For audio, the best audio-only stream is preferred. If none exists and no video was
             // added, the best audio with the smallest video is downloaded and its audio extracted
             // later. With a video already present, its audio is used instead.
-            if (postProcess.TargetMedia == PostProcessValueObject.Target.MusicOnly ||
+            if (postProcess.TargetMedia == PostProcessValueObject.Target.Music ||
                 postProcess.TargetMedia == PostProcessValueObject.Target.MusicAndVideo)
             {
                 if (result.BestAudioFormat != -1)

@@ -4,7 +4,6 @@ using System.Linq;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
 using AbLanguage.ViewModels;
 using PrideTia.ViewModel.ViewModels;
-using KKCore.Model;
 using KKCore.Model.Api;
 using KKCore.ViewModel;
 using YouTubeSongDownloader.Model;

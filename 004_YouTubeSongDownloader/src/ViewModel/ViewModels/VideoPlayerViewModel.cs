@@ -4,11 +4,9 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using AbCommons.Helper;
 using PrideTia.Model;
 using PrideTia.Model.DataTransferObjects;
 using TelbeDex.ViewModel;
-using AbLog;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
 #endregion
 

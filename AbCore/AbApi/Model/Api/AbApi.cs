@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Globalization;
+using AbCommons.Models;
+
+namespace AbApi.Model.Api
+{
+    /// <summary>
+    /// Requests to the maker's API.
+    /// </summary>
+    public static class AbApi
+    {
+        /// <summary>
+        /// Adds the parameters every request carries: the application's name, version and the
+        /// user's language. Creates the dictionary when it is null.
+        /// </summary>
+        public static void AddStandartParamter(ref Dictionary<string, string> parameter, AppInformation information)
+        {
+            if (parameter == null)
+            {
+                parameter = new Dictionary<string, string>();
+            }
+
+            parameter["appname"] = information.AppName;
+            parameter["version"] = information.Version;
+            parameter["language"] = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace KKCore.Model
+{
+    /// <summary>
+    /// The events every application knows. Null stands for no event.
+    /// </summary>
+    public enum BaseEvent
+    {
+        Null,
+        Succeeded,
+        Back,
+        ChangeState,
+        OpenSettings,
+        OpenPlus,
+        OpenShopping
+    }
+}

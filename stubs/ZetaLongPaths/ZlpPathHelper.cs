@@ -1,0 +1,48 @@
+using System.IO;
+
+namespace ZetaLongPaths
+{
+    /// <summary>
+    /// Path string operations.
+    /// </summary>
+    public static class ZlpPathHelper
+    {
+        public static string Combine(string path1, string path2)
+        {
+            return Path.Combine(path1, path2);
+        }
+
+        public static string Combine(string path1, string path2, string path3, params string[] paths)
+        {
+            var result = Path.Combine(path1, path2, path3);
+            foreach (var path in paths)
+            {
+                result = Path.Combine(result, path);
+            }
+            return result;
+        }
+
+        public static string GetDirectoryPathNameFromFilePath(string filePath)
+        {
+            return Path.GetDirectoryName(filePath);
+        }
+
+        public static string GetFileNameWithoutExtension(string filePath)
+        {
+            return Path.GetFileNameWithoutExtension(filePath);
+        }
+
+        /// <summary>
+        /// The extension with its dot, e.g. ".mp4".
+        /// </summary>
+        public static string GetExtension(string filePath)
+        {
+            return Path.GetExtension(filePath);
+        }
+
+        public static string GetFileNameFromFilePath(string filePath)
+        {
+            return Path.GetFileName(filePath);
+        }
+    }
+}
