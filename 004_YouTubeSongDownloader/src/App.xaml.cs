@@ -1,10 +1,22 @@
+using System;
+using System.Globalization;
 using System.Windows;
+using System.Windows.Threading;
+using AbApi;
+using AbApi.Models;
+using AbLanguage;
+using AbLanguage.Model;
+using AbLog;
+using KKCore;
+using YouTubeSongDownloader.Model.AbApiHandler;
 using YouTubeSongDownloader.Properties;
+using YouTubeSongDownloader.ViewModel.ViewModels;
 
 namespace YouTubeSongDownloader
 {
     /// <summary>
-    /// The application.
+    /// The application: sets the application information, loads the strings and the models, asks
+    /// the API for its events and opens the main window.
     /// </summary>
     public partial class App : Application
     {
@@ -16,6 +28,40 @@ namespace YouTubeSongDownloader
         {
             int releaseYear;
             return int.TryParse(Settings.Default.Year, out releaseYear) && releaseYear >= year;
+        }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            // First of all: the view models and converters read the information.
+            AppStart.SetApplicationInformation();
+            DispatcherUnhandledException += OnDispatcherUnhandledException;
+
+            LanguageHelper.Instance.Initialize(new[]
+            {
+                new LanguageMeta("English", new CultureInfo("en"),
+                    new Uri("/YouTubeSongDownloader;component/Resources/Languages/English.xaml", UriKind.Relative))
+            }, "English");
+
+            MainViewModel.Instance.Initialise();
+
+            // An update notice from the API reaches the user through this handler.
+            AbApiEventHandler.Register<CustomDownloadUpdateManuallyHandler>("DownloadUpdateManually");
+            new AbApiCall(AbstractApplication.Information).Call(true);
+
+            MainWindow = new MainWindow { DataContext = MainViewModel.Instance };
+            MainWindow.Show();
+        }
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            MainViewModel.Instance.Finalise();
+            base.OnExit(e);
+        }
+
+        private static void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            Log.Instance.Error("Unhandled exception", e.Exception);
         }
     }
 }

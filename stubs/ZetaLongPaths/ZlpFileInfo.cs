@@ -1,3 +1,4 @@
+// Stand-in for the ZetaLongPaths package (not served by NuGet): the members the program calls, on System.IO.
 using System.IO;
 
 namespace ZetaLongPaths

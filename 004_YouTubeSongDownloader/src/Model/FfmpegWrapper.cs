@@ -14,7 +14,7 @@ namespace YouTubeSongDownloader.Model
     public class FfmpegWrapper : INotifyPropertyChanged
     {
         #region Constant parameter for ffmpeg
-        private static readonly string FfmpegPath = $"Assets\\Binary\\ffmpeg.exe";
+        private static readonly string FfmpegPath = Path.Combine("Assets", "Binary", "ffmpeg.exe");
         #endregion
 
         public class ProcessOutput

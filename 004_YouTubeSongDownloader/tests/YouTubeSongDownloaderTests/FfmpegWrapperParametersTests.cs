@@ -37,6 +37,7 @@ namespace YouTubeSongDownloaderTests
 
         [TestCase(CodecInfo.AudioFormatType.MP3, "mp3")]
         [TestCase(CodecInfo.AudioFormatType.Vorbis, "libvorbis")]
+        [TestCase(CodecInfo.AudioFormatType.Opus, "libopus")]
         public void ConvertAudioEncodesAtTheBitrate(CodecInfo.AudioFormatType format, string encoder)
         {
             var parameters = Create("/tmp/a.m4a", Mode.Remove, Mode.Convert, "/tmp/v.webm");

@@ -81,11 +81,11 @@ namespace YouTubeSongDownloader.Model.Ffmpeg
                     parameters += "\x2d\x61\x6e\x20";
                     break;
                 case FfmpegStreamCopyMode.Convert:
-                    // AudioBitrate is in kbps: 192 becomes "192k". Vorbis uses "libvorbis"; others
-                    // use the lowercased enum name, e.g. MP3 gives "mp3".
+                    // AudioBitrate is in kbps: 192 becomes "192k". Vorbis uses "libvorbis" and Opus
+                    // "libopus"; others use the lowercased enum name, e.g. MP3 gives "mp3".
                     parameters += "\x2d\x61\x62\x20" + AudioBitrate.ToString() + "k" + "\x20";
                     
-                    var audioCodec = (AudioFormat == CodecInfo.AudioFormatType.Vorbis) ? "libvorbis" : Enum.GetName(typeof(CodecInfo.AudioFormatType), AudioFormat).ToLower();
+                    var audioCodec = (AudioFormat == CodecInfo.AudioFormatType.Vorbis) ? "libvorbis" : (AudioFormat == CodecInfo.AudioFormatType.Opus) ? "libopus" : Enum.GetName(typeof(CodecInfo.AudioFormatType), AudioFormat).ToLower();
 
                     parameters += "\x2d\x61\x63\x6f\x64\x65\x63\x20" + audioCodec + "\x20";
                     break;

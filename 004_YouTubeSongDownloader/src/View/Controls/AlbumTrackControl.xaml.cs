@@ -94,14 +94,14 @@ namespace YouTubeSongDownloader.View.Controls
         }
        
         /// <summary>
-        /// Marks this track as selected. The state change event is fired only from the small album
-        /// result state.
+        /// Marks this track as selected. From the small album result state it moves on to the
+        /// track's details (AlbumDetail).
         /// </summary>
         private void SearchItemButtomClicked(object sender, RoutedEventArgs e)
         {
             IsSelected = true;
             if (MainViewModel.Instance.FiniteStateMaschiene.IsInState(State.AlbumResultSmall))
-                MainViewModel.Instance.FiniteStateMaschiene.FireEvent(BaseEvent.ChangeState);
+                MainViewModel.Instance.FiniteStateMaschiene.FireEvent(BaseEvent.Succeeded);
         }
 
         #region Properties

@@ -35,6 +35,7 @@ public partial class ErrorUserControl {
 
 	private void Toggle(bool show) {
 		ViewHelper.ExecuteOnGuiThread(() => {
+			ErrorText.SetResourceReference(System.Windows.Controls.TextBlock.TextProperty, "YouTubeSongDownloader.Error." + MainViewModel.Instance.ErrorModel.ErrorMessage);
 			if(show)
 				SlideInTabView.ShowContent(SlideInContainer, 0.3, 0);
 			else

@@ -4,7 +4,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
+using YouTubeSongDownloader.Model;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
+using YouTubeSongDownloader.ViewModel.ViewModels;
 
 #endregion
 
@@ -97,6 +99,15 @@ namespace YouTubeSongDownloader.View.Controls
         private void OnCheckboxUnchecked(object sender, RoutedEventArgs e)
         {
             _songValueObject.IsChecked = false;
+        }
+
+        /// <summary>
+        /// Opens the preview of this song's result in the video player.
+        /// </summary>
+        private void OnPreviewClicked(object sender, RoutedEventArgs e)
+        {
+            MainViewModel.Instance.VideoPlayerViewModel = new VideoPlayerViewModel(_songValueObject.Result);
+            MainViewModel.Instance.FiniteStateMaschiene.FireEvent(StateMaschiene.Event.OpenVideoPlayer);
         }
     }
 }

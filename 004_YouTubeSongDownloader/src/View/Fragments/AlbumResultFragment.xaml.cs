@@ -65,15 +65,14 @@ namespace YouTubeSongDownloader.View.Fragments
         }
 
         /// <summary>
-        /// Any selection while in AlbumResultFull steps the state machine back one level; in other
-        /// states nothing happens.
+        /// Any selection while in AlbumResultFull moves the state machine on to AlbumResultSmall,
+        /// which shows the release's tracks; in other states nothing happens.
         /// </summary>
         private void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // already to far -> back to parent view
             if (MainViewModel.Instance.FiniteStateMaschiene.IsInState(Model.StateMaschiene.State.AlbumResultFull))
             {
-                MainViewModel.Instance.FiniteStateMaschiene.FireEvent(BaseEvent.Back);
+                MainViewModel.Instance.FiniteStateMaschiene.FireEvent(BaseEvent.Succeeded);
             }
         }
     }

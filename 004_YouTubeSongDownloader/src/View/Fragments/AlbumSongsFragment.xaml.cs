@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
@@ -43,13 +44,14 @@ namespace YouTubeSongDownloader.View.Fragments
 
         /// <summary>
         /// A null download list is left alone; otherwise every song in it is set to unchecked.
+        /// Unchecking removes the song from the list, so a copy of the list is walked.
         /// </summary>
         private void EmptySelectedSongsForDownload()
         {
             ObservableCollection<SongValueObject> selectedSongs = MainViewModel.Instance.DownloadModel.DownloadList;
             if (selectedSongs != null)
             {
-                foreach (SongValueObject song in selectedSongs)
+                foreach (SongValueObject song in selectedSongs.ToList())
                 {
                     song.IsChecked = false;
                 }

@@ -90,7 +90,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
 			private set
 			{
 				_showItemsNotFoundError = value;
-				InvokePropertyChanged("ShowItemsNotFoundInfo");
+				InvokePropertyChanged();
 			}
 		}
 
@@ -113,6 +113,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
 			{
 				if (string.IsNullOrWhiteSpace(SearchString))
 				{
+					IsReleaseLoading = false;
 					return;
 				}
 

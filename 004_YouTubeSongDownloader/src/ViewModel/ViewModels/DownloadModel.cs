@@ -178,11 +178,11 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                 item.FinalFiles = new List<string>();
                 foreach (var fullPath in locations)
                 {
-                    // Only a successful copy is followed by normalization, and normalization runs
-                    // on the path in the download cache.
-                    var transferSuccesfull = TransferFile(item, fullPath);
-                    if (transferSuccesfull && MainViewModel.Instance.Settings.NormalizeMp3)
+                    // Normalization runs on the path in the download cache before the copy, so the
+                    // delivered file is the normalized one.
+                    if (MainViewModel.Instance.Settings.NormalizeMp3)
                         await Api.NormalizeFile(new StatusVo(), fullPath);
+                    TransferFile(item, fullPath);
                 }
 
                 // Union removes duplicate paths, so a file listed as both a download and an
