@@ -27,7 +27,7 @@ namespace YouTubeSongDownloader
 
         /// <summary>
         /// The search field belongs to the search screens (it reacts to keys only while visible);
-        /// the bar that downloads the ticked songs to the song results and the album's song list.
+        /// the bar that downloads the ticked songs to the song results and the album's songs.
         /// </summary>
         private void UpdateStateControls()
         {
@@ -35,7 +35,7 @@ namespace YouTubeSongDownloader
             SearchControl.Visibility = fsm.IsInState(State.Overview) || fsm.IsInState(State.Song) || fsm.IsInState(State.Url)
                 ? Visibility.Visible
                 : Visibility.Collapsed;
-            DownloadSelected.IsAddtionalTestValid = fsm.IsInState(State.Song) || fsm.IsInState(State.AlbumSongsFull);
+            DownloadSelected.IsAddtionalTestValid = fsm.IsInState(State.Song) || fsm.IsInState(State.AlbumSongs);
         }
     }
 }

@@ -11,7 +11,8 @@ namespace YouTubeSongDownloader.View.Views
     /// <summary>
     /// The album screen with its own album search. Choosing a release (AlbumResultFull to
     /// AlbumResultSmall) shows its tracks, choosing a track (to AlbumDetail) its videos; Next goes
-    /// on to the songs (AlbumSongsSmall, AlbumSongsFull), where the ticked songs are downloaded.
+    /// on to the songs (AlbumSongsSmall with the videos, AlbumSongsFull without), where the ticked
+    /// songs are downloaded.
     /// </summary>
     public partial class AlbumView : UserControl
     {
