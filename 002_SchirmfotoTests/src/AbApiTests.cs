@@ -87,11 +87,11 @@ namespace SchirmfotoTests
             {
                 // Failures are reported as inconclusive rather than failed, since they depend on
                 // the network.
-                Assert.Inconclusive("Exception in ReportUpdateXmlProblems: " + ex.ToString());
+                NUnit.Framework.Assert.Inconclusive("Exception in ReportUpdateXmlProblems: " + ex.ToString());
             }
             if (!String.IsNullOrWhiteSpace(call.Problems))
             {
-                Assert.Inconclusive("Problems while making the AbApiCall: " + call.Problems);
+                NUnit.Framework.Assert.Inconclusive("Problems while making the AbApiCall: " + call.Problems);
             }
         }
 
@@ -117,7 +117,7 @@ namespace SchirmfotoTests
             }
             catch (Exception ex)
             {
-                Assert.Inconclusive("Exception in ReportUpdateXmlProblems: " + ex.ToString());
+                NUnit.Framework.Assert.Inconclusive("Exception in ReportUpdateXmlProblems: " + ex.ToString());
             }
         }
 

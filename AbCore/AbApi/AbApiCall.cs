@@ -58,7 +58,7 @@ namespace AbApi
         {
             string url = G.S.AbApiUrl;
             Dictionary<string, string> parameter = new Dictionary<string, string> { { "method", "getEvents" } };
-            Model.Api.AbApi.AddStandartParamter(ref parameter, _information ?? new AppInformation { AppName = G.S.AppName, Version = G.S.AppVersion, Year = G.S.Year });
+            Model.Api.AbApi.AddStandartParamter(ref parameter, _information ?? new AppInformation { AppName = G.S.AppName, Version = G.S.AppVersion });
             if (inBackground)
             {
                 Task.Run(() => CallAndHandleEvents(url, parameter));

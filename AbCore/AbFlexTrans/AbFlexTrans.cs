@@ -14,22 +14,18 @@ namespace AbFlexTrans
     public class AbFlexTrans
     {
         private const string FileExtension = ".xml";
-
-        public AbFlexTrans() : this(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "lang"))
-        {
-        }
+        private readonly string _languageFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "lang");
 
         /// <summary>
         /// Reads every language file of the folder; without any, English (the language the texts
         /// are written in) is the only language.
         /// </summary>
-        public AbFlexTrans(string languageFolder)
+        public AbFlexTrans()
         {
-            LanguageFolder = languageFolder;
             AllLanguages = new List<LanguageInfo>();
-            if (Directory.Exists(languageFolder))
+            if (Directory.Exists(_languageFolder))
             {
-                foreach (string file in Directory.GetFiles(languageFolder, "*" + FileExtension).OrderBy(f => f))
+                foreach (string file in Directory.GetFiles(_languageFolder, "*" + FileExtension).OrderBy(f => f))
                 {
                     AllLanguages.Add(ReadLanguageFile(file));
                 }
@@ -40,8 +36,6 @@ namespace AbFlexTrans
                 AllLanguages.Add(new LanguageInfo("English", "en"));
             }
         }
-
-        public string LanguageFolder { get; private set; }
 
         public List<LanguageInfo> AllLanguages { get; private set; }
 
@@ -64,8 +58,8 @@ namespace AbFlexTrans
         /// </summary>
         public void WriteLanguageFile(LanguageInfo language, bool overwrite)
         {
-            Directory.CreateDirectory(LanguageFolder);
-            string file = Path.Combine(LanguageFolder, language.CultureName + FileExtension);
+            Directory.CreateDirectory(_languageFolder);
+            string file = Path.Combine(_languageFolder, language.CultureName + FileExtension);
             LanguageInfo written = new LanguageInfo(language.LanguageName, language.CultureName);
             if (!overwrite && File.Exists(file))
             {

@@ -77,18 +77,15 @@ namespace AbLanguage
 
         private void Apply(LanguageMeta language)
         {
-            if (language.DictionarySource != null)
+            var dictionary = new ResourceDictionary { Source = language.DictionarySource };
+            var mergedDictionaries = Application.Current.Resources.MergedDictionaries;
+            if (_mergedDictionary != null)
             {
-                var dictionary = new ResourceDictionary { Source = language.DictionarySource };
-                var mergedDictionaries = Application.Current.Resources.MergedDictionaries;
-                if (_mergedDictionary != null)
-                {
-                    mergedDictionaries.Remove(_mergedDictionary);
-                }
-
-                mergedDictionaries.Add(dictionary);
-                _mergedDictionary = dictionary;
+                mergedDictionaries.Remove(_mergedDictionary);
             }
+
+            mergedDictionaries.Add(dictionary);
+            _mergedDictionary = dictionary;
 
             Thread.CurrentThread.CurrentUICulture = language.CultureInfo;
             CultureInfo.DefaultThreadCurrentUICulture = language.CultureInfo;

@@ -21,21 +21,12 @@ namespace AbLiteRegistration
             }
         }
 
-        /// <summary>
-        /// Reads the entry back; throws FileNotFoundException when the zip has no entry of that name.
-        /// </summary>
         public static string GetZippedTextFileAsString(string fileNameInZip, string password, string zipFilePath)
         {
             using (ZipFile zipFile = new ZipFile(zipFilePath))
             {
                 zipFile.Password = password;
-                ZipEntry entry = zipFile.GetEntry(fileNameInZip);
-                if (entry == null)
-                {
-                    throw new FileNotFoundException(fileNameInZip + " is not in " + zipFilePath);
-                }
-
-                using (StreamReader reader = new StreamReader(zipFile.GetInputStream(entry), Encoding.UTF8))
+                using (StreamReader reader = new StreamReader(zipFile.GetInputStream(zipFile.GetEntry(fileNameInZip)), Encoding.UTF8))
                 {
                     return reader.ReadToEnd();
                 }

@@ -20,17 +20,5 @@ namespace AbMusic
         /// Base address of the cover archive, ending with a slash.
         /// </summary>
         public string CoverArtUrl { get; set; } = "https://coverartarchive.org/";
-
-        /// <summary>
-        /// The database asks every client to name itself.
-        /// </summary>
-        public string UserAgent { get; set; } = "AbMusic/1.0";
-
-        public int TimeoutMilliseconds { get; set; } = 15000;
-
-        /// <summary>
-        /// How many releases a text search asks for.
-        /// </summary>
-        public int SearchLimit { get; set; } = 25;
     }
 }

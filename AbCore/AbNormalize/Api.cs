@@ -1,6 +1,4 @@
-using System;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -31,15 +29,14 @@ namespace AbNormalize
         /// </summary>
         public static Task NormalizeFile(StatusVo status, string path)
         {
-            return Task.Run(() => Normalize(status ?? new StatusVo(), path));
+            return Task.Run(() => Normalize(status, path));
         }
 
         private static void Normalize(StatusVo status, string path)
         {
             status.HasError = false;
-            status.Progress = 0;
             var measure = RunFfmpeg("-hide_banner -nostdin -i \"" + path + "\" -vn -af loudnorm=" + Target +
-                                    ":print_format=json -f null -", status, 0);
+                                    ":print_format=json -f null -");
             var filter = new StringBuilder("loudnorm=" + Target);
             for (var i = 0; i < MeasuredValues.Length; i++)
             {
@@ -59,7 +56,7 @@ namespace AbNormalize
                 Path.GetFileNameWithoutExtension(path) + ".normalized" + Path.GetExtension(path));
             RunFfmpeg("-hide_banner -nostdin -y -i \"" + path + "\" -map_metadata 0 -c:v copy -af " + filter +
                       " -ar " + audio.Groups[1].Value + (bitrate.Success ? " -b:a " + bitrate.Groups[1].Value + "k" : string.Empty) +
-                      " \"" + tempPath + "\"", status, 50);
+                      " \"" + tempPath + "\"");
             if (!File.Exists(tempPath) || new FileInfo(tempPath).Length == 0)
             {
                 File.Delete(tempPath);
@@ -68,7 +65,6 @@ namespace AbNormalize
             }
             File.Delete(path);
             File.Move(tempPath, path);
-            status.Progress = 100;
         }
 
         private static void Fail(StatusVo status, string message)
@@ -78,13 +74,11 @@ namespace AbNormalize
         }
 
         /// <summary>
-        /// Runs ffmpeg and returns what it wrote to stderr; its progress moves the status from
-        /// progressStart by up to 50 percent.
+        /// Runs ffmpeg and returns what it wrote to stderr.
         /// </summary>
-        private static string RunFfmpeg(string arguments, StatusVo status, double progressStart)
+        private static string RunFfmpeg(string arguments)
         {
             var output = new StringBuilder();
-            var duration = 0.0;
             using (var process = new Process
             {
                 StartInfo = new ProcessStartInfo
@@ -102,12 +96,6 @@ namespace AbNormalize
                 {
                     if (e.Data == null) return;
                     lock (output) output.AppendLine(e.Data);
-                    var time = Regex.Match(e.Data, "(Duration: | time=)(\\d+):(\\d+):(\\d+(\\.\\d+)?)");
-                    if (!time.Success) return;
-                    var seconds = int.Parse(time.Groups[2].Value) * 3600 + int.Parse(time.Groups[3].Value) * 60 +
-                                  double.Parse(time.Groups[4].Value, CultureInfo.InvariantCulture);
-                    if (time.Groups[1].Value == "Duration: ") duration = seconds;
-                    else if (duration > 0) status.Progress = progressStart + 50 * Math.Min(1, seconds / duration);
                 };
                 process.Start();
                 process.BeginOutputReadLine();

@@ -1,5 +1,5 @@
 // Stand-in for the Appccelerate.StateMachine package (not served by NuGet), written from its callers
-// only: a hierarchical state machine with initial sub-states, history (none, shallow, deep), exit
+// only: a hierarchical state machine with initial sub-states, history (none or deep), exit
 // actions and event transitions, defined through DefineHierarchyOn/In/On/Goto/ExecuteOnExit.
 using System;
 using System.Collections.Generic;
@@ -14,32 +14,8 @@ namespace Appccelerate.StateMachine
         /// <summary>The initial sub-state.</summary>
         None,
 
-        /// <summary>The last active sub-state; below it each state decides by its own history.</summary>
-        Shallow,
-
         /// <summary>The last active sub-state on every level down to a leaf.</summary>
         Deep
-    }
-
-    /// <summary>
-    /// Says which state the machine is in after a transition.
-    /// </summary>
-    public class TransitionCompletedEventArgs<TState, TEvent> : EventArgs
-    {
-        public TransitionCompletedEventArgs(TState stateId, TEvent eventId, TState newStateId)
-        {
-            StateId = stateId;
-            EventId = eventId;
-            NewStateId = newStateId;
-        }
-
-        /// <summary>The state that handled the event.</summary>
-        public TState StateId { get; }
-
-        public TEvent EventId { get; }
-
-        /// <summary>The active leaf state after the transition.</summary>
-        public TState NewStateId { get; }
     }
 
     /// <summary>
@@ -59,9 +35,9 @@ namespace Appccelerate.StateMachine
         private bool _running;
 
         /// <summary>
-        /// Raised after every transition with the new active leaf state.
+        /// Raised after every transition; <see cref="CurrentStateId"/> then holds the new active leaf.
         /// </summary>
-        public event EventHandler<TransitionCompletedEventArgs<TState, TEvent>> TransitionCompleted;
+        public event EventHandler TransitionCompleted;
 
         /// <summary>
         /// The active leaf state; the default value before the machine is started.
@@ -96,10 +72,6 @@ namespace Appccelerate.StateMachine
         {
             lock (_lock)
             {
-                if (_initial == null)
-                {
-                    throw new InvalidOperationException("Initialize must be called before Start.");
-                }
                 _current = EnterByHistory(_initial);
             }
         }
@@ -185,7 +157,7 @@ namespace Appccelerate.StateMachine
             // no entry actions), then the target's sub-states by their history.
             _current = EnterByHistory(target);
 
-            TransitionCompleted?.Invoke(this, new TransitionCompletedEventArgs<TState, TEvent>(source.Id, eventId, _current.Id));
+            TransitionCompleted?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -216,8 +188,8 @@ namespace Appccelerate.StateMachine
         }
 
         /// <summary>
-        /// Returns the leaf reached from the state by its history type (or, below a deep history
-        /// state, by the last active sub-state on every level).
+        /// Returns the leaf reached from the state: the initial sub-states, or from a deep history
+        /// state down the last active sub-state on every level.
         /// </summary>
         private static StateNode EnterByHistory(StateNode state)
         {
@@ -226,14 +198,7 @@ namespace Appccelerate.StateMachine
             while (node.Initial != null)
             {
                 deep = deep || node.History == HistoryType.Deep;
-                if (deep || node.History == HistoryType.Shallow)
-                {
-                    node = node.LastActive ?? node.Initial;
-                }
-                else
-                {
-                    node = node.Initial;
-                }
+                node = deep ? node.LastActive ?? node.Initial : node.Initial;
             }
             return node;
         }
@@ -306,10 +271,6 @@ namespace Appccelerate.StateMachine
             private StateNode WithSub(TState stateId)
             {
                 var node = _machine.GetNode(stateId);
-                if (node.Parent != null && node.Parent != _superState)
-                {
-                    throw new InvalidOperationException(stateId + " already is a sub-state of " + node.Parent.Id);
-                }
                 node.Parent = _superState;
                 return node;
             }
@@ -323,7 +284,6 @@ namespace Appccelerate.StateMachine
             private readonly StateNode _state;
             private readonly PassiveStateMachine<TState, TEvent> _machine;
             private TEvent _event;
-            private bool _hasEvent;
 
             internal StateSyntax(StateNode state, PassiveStateMachine<TState, TEvent> machine)
             {
@@ -340,18 +300,12 @@ namespace Appccelerate.StateMachine
             public StateSyntax On(TEvent eventId)
             {
                 _event = eventId;
-                _hasEvent = true;
                 return this;
             }
 
             public StateSyntax Goto(TState targetId)
             {
-                if (!_hasEvent)
-                {
-                    throw new InvalidOperationException("Goto needs an event, call On first.");
-                }
                 _state.Transitions[_event] = _machine.GetNode(targetId);
-                _hasEvent = false;
                 return this;
             }
         }

@@ -8,18 +8,18 @@ namespace Meta.Vlc
     /// </summary>
     public class VlcMedia
     {
+        private readonly string _path;
+
         public VlcMedia(string path)
         {
-            Path = path;
+            _path = path;
         }
-
-        public string Path { get; private set; }
 
         public TimeSpan Duration { get; internal set; }
 
         public override string ToString()
         {
-            return Path;
+            return _path;
         }
     }
 }

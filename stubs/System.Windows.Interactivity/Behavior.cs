@@ -1,7 +1,6 @@
 // Stand-in for the Blend SDK's System.Windows.Interactivity (not served by NuGet), written from
 // this project's callers only: a behaviour base class attached to an element through
 // Interaction.Behaviors, calling OnAttached/OnDetaching.
-using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows;
@@ -13,38 +12,19 @@ namespace System.Windows.Interactivity
     /// </summary>
     public abstract class Behavior : DependencyObject
     {
-        private readonly Type _associatedType;
-
-        protected Behavior(Type associatedType)
-        {
-            _associatedType = associatedType;
-        }
-
         /// <summary>
         /// The element this behaviour is attached to, or null.
         /// </summary>
         protected DependencyObject AssociatedObject { get; private set; }
 
-        /// <summary>
-        /// Attaches the behaviour to the element; a behaviour serves one element at a time.
-        /// </summary>
-        public void Attach(DependencyObject dependencyObject)
+        internal void Attach(DependencyObject dependencyObject)
         {
-            if (dependencyObject == AssociatedObject)
-                return;
-            if (AssociatedObject != null)
-                throw new InvalidOperationException("The behavior is already attached to another element.");
-            if (dependencyObject != null && !_associatedType.IsInstanceOfType(dependencyObject))
-                throw new InvalidOperationException("The behavior needs an element of type " + _associatedType.Name + ".");
             AssociatedObject = dependencyObject;
-            if (dependencyObject != null)
-                OnAttached();
+            OnAttached();
         }
 
-        public void Detach()
+        internal void Detach()
         {
-            if (AssociatedObject == null)
-                return;
             OnDetaching();
             AssociatedObject = null;
         }
@@ -63,10 +43,6 @@ namespace System.Windows.Interactivity
     /// </summary>
     public abstract class Behavior<T> : Behavior where T : DependencyObject
     {
-        protected Behavior() : base(typeof(T))
-        {
-        }
-
         protected new T AssociatedObject => (T)base.AssociatedObject;
     }
 
@@ -91,13 +67,6 @@ namespace System.Windows.Interactivity
                 foreach (Behavior behavior in e.NewItems)
                     behavior.Attach(_owner);
             base.OnCollectionChanged(e);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (Behavior behavior in this)
-                behavior.Detach();
-            base.ClearItems();
         }
     }
 

@@ -97,8 +97,7 @@ namespace XDMessaging
 
         internal static string GetFolder(string channelName)
         {
-            string name = new string(channelName.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c).ToArray());
-            string folder = Path.Combine(Path.GetTempPath(), "XDMessaging", name);
+            string folder = Path.Combine(Path.GetTempPath(), "XDMessaging", channelName);
             Directory.CreateDirectory(folder);
             return folder;
         }

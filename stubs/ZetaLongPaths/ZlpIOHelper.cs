@@ -43,11 +43,11 @@ namespace ZetaLongPaths
         /// Opens the file and hands over its handle; the caller owns and closes it.
         /// </summary>
         public static SafeFileHandle CreateFileHandle(string path, Native.CreationDisposition creationDisposition,
-            Native.FileAccess fileAccess, Native.FileShare fileShare, bool useAsync = false)
+            Native.FileAccess fileAccess, Native.FileShare fileShare)
         {
             var mode = creationDisposition == Native.CreationDisposition.OpenExisting ? FileMode.Open : FileMode.OpenOrCreate;
             var access = fileAccess == Native.FileAccess.GenericRead ? FileAccess.Read : FileAccess.ReadWrite;
-            var stream = new FileStream(path, mode, access, (FileShare) fileShare, 4096, useAsync);
+            var stream = new FileStream(path, mode, access, (FileShare) fileShare);
             var handle = stream.SafeFileHandle;
             // The handle outlives this stream, so the stream must not close it when collected.
             System.GC.SuppressFinalize(stream);

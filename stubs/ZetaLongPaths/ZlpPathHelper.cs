@@ -13,14 +13,9 @@ namespace ZetaLongPaths
             return Path.Combine(path1, path2);
         }
 
-        public static string Combine(string path1, string path2, string path3, params string[] paths)
+        public static string Combine(string path1, string path2, string path3)
         {
-            var result = Path.Combine(path1, path2, path3);
-            foreach (var path in paths)
-            {
-                result = Path.Combine(result, path);
-            }
-            return result;
+            return Path.Combine(path1, path2, path3);
         }
 
         public static string GetDirectoryPathNameFromFilePath(string filePath)

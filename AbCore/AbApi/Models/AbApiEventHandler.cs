@@ -30,7 +30,7 @@ namespace AbApi.Models
         /// <summary>
         /// A new handler for the event's name, or null when none is registered.
         /// </summary>
-        public static AbApiEventHandler Create(string eventName)
+        internal static AbApiEventHandler Create(string eventName)
         {
             Func<AbApiEventHandler> create;
             lock (_handlers)
@@ -61,7 +61,7 @@ namespace AbApi.Models
         /// <summary>
         /// Handles the event; returns false when it did not validate and so was not executed.
         /// </summary>
-        public bool Execute(AbApiEvent apiEvent)
+        internal bool Execute(AbApiEvent apiEvent)
         {
             Data = apiEvent;
             Prepare();

@@ -5,16 +5,11 @@ namespace AbCommons.Collections
     public static class DictionaryHelper<K, V>
     {
         /// <summary>
-        /// Copies every entry of the source into the target (created when null); a key the target
-        /// already holds takes the source's value.
+        /// Copies every entry of the source into the target; a key the target already holds takes
+        /// the source's value.
         /// </summary>
         public static void Merge(Dictionary<K, V> source, ref Dictionary<K, V> target)
         {
-            if (target == null)
-            {
-                target = new Dictionary<K, V>();
-            }
-
             foreach (KeyValuePair<K, V> entry in source)
             {
                 target[entry.Key] = entry.Value;

@@ -23,14 +23,6 @@ namespace AbCommons.Internet
             {
                 return null;
             }
-            catch (UriFormatException)
-            {
-                return null;
-            }
-            catch (NotSupportedException)
-            {
-                return null;
-            }
         }
 
         /// <summary>

@@ -6,22 +6,17 @@ namespace AbCommonsWPF.Helper
 {
     public static class AppInformationExporter
     {
-        public const string FileName = "AppInformation.xml";
-
         /// <summary>
         /// Writes the information as the application's config file AppInformation.xml into the
-        /// directory, which is created when missing. Returns the file's path.
+        /// directory, which is created when missing.
         /// </summary>
-        public static string ExportAppInformation(string directory, AppInformation information)
+        public static void ExportAppInformation(string directory, AppInformation information)
         {
             Directory.CreateDirectory(directory);
-            string file = Path.Combine(directory, FileName);
-            using (FileStream stream = File.Create(file))
+            using (FileStream stream = File.Create(Path.Combine(directory, "AppInformation.xml")))
             {
                 new XmlSerializer(typeof(AppInformation)).Serialize(stream, information);
             }
-
-            return file;
         }
     }
 }

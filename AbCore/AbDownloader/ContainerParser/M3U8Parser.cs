@@ -10,8 +10,11 @@ namespace AbDownloader.ContainerParser
     /// HLS (.m3u8) playlists: a media playlist gives its initialization section (EXT-X-MAP) and
     /// segments; a master playlist is followed to its variant of the highest bandwidth.
     /// </summary>
-    public class M3U8Parser : IContainerParser
+    public class M3U8Parser
     {
+        /// <summary>
+        /// The files to join, in order.
+        /// </summary>
         public IList<Uri> GetSegments(Uri playlistUrl, CancellationToken token)
         {
             var segments = new List<Uri>();

@@ -12,9 +12,9 @@ namespace AbDownloader.Core
     /// </summary>
     public class DownloadContainer : DownloadItem
     {
-        private readonly IContainerParser _parser;
+        private readonly M3U8Parser _parser;
 
-        public DownloadContainer(IContainerParser parser, Uri playlistUrl, string fileName, string folder)
+        public DownloadContainer(M3U8Parser parser, Uri playlistUrl, string fileName, string folder)
             : base(new DownloadItemData(playlistUrl, folder, fileName, true))
         {
             _parser = parser;
@@ -31,14 +31,13 @@ namespace AbDownloader.Core
             {
                 using (var output = new FileStream(DownloadData.FileDestination, FileMode.Create, FileAccess.Write))
                 {
-                    for (var i = 0; i < segments.Count; i++)
+                    foreach (var segment in segments)
                     {
-                        HttpHandler.Download(segments[i], partPath, false, token, null);
+                        HttpHandler.Download(segment, partPath, false, token);
                         using (var part = File.OpenRead(partPath))
                         {
                             part.CopyTo(output);
                         }
-                        State.Progress = (i + 1) * 100.0 / segments.Count;
                     }
                 }
             }

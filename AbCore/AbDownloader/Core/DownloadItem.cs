@@ -56,8 +56,7 @@ namespace AbDownloader.Core
         /// </summary>
         protected virtual void Transfer(CancellationToken token, bool resume)
         {
-            HttpHandler.Download(DownloadData.Url, DownloadData.FileDestination, resume, token,
-                (done, total) => State.Progress = total > 0 ? done * 100.0 / total : 0);
+            HttpHandler.Download(DownloadData.Url, DownloadData.FileDestination, resume, token);
         }
 
         private void Run(CancellationToken token, bool resume)
@@ -66,7 +65,6 @@ namespace AbDownloader.Core
             try
             {
                 Transfer(token, resume);
-                State.Progress = 100;
                 result = DownloadState.LocalCopied;
             }
             catch (Exception e)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using AbDownloader.Data;
@@ -31,9 +30,6 @@ namespace AbDownloader.Core
 
         public DownloadItemData DownloadData { get; set; }
 
-        /// <summary>
-        /// Progress is the mean progress of the items.
-        /// </summary>
         public DownloadStatus State { get; } = new DownloadStatus();
 
         public ObservableCollection<IDownloadItem> DownloadItems { get; }
@@ -84,7 +80,6 @@ namespace AbDownloader.Core
                 foreach (IDownloadItem item in e.OldItems)
                 {
                     item.Stopped -= OnItemStopped;
-                    item.State.PropertyChanged -= OnItemStatusChanged;
                     item.Stop();
                 }
             }
@@ -93,7 +88,6 @@ namespace AbDownloader.Core
                 foreach (IDownloadItem item in e.NewItems)
                 {
                     item.Stopped += OnItemStopped;
-                    item.State.PropertyChanged += OnItemStatusChanged;
                 }
             }
             StartNext();
@@ -102,13 +96,6 @@ namespace AbDownloader.Core
         private void OnItemStopped(IDownloadItem sender, EventArgs e)
         {
             StartNext();
-        }
-
-        private void OnItemStatusChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName != nameof(DownloadStatus.Progress)) return;
-            var items = new List<IDownloadItem>(DownloadItems);
-            if (items.Count > 0) State.Progress = items.Average(i => i.State.Progress);
         }
 
         private void StartNext()

@@ -17,19 +17,14 @@ namespace AbDownloader.Data
         }
 
         /// <summary>
-        /// Creates the folder (throws UnauthorizedAccessException when that is not allowed). Without
-        /// overwrite an existing file is kept and the destination becomes "name(n).ext".
+        /// Creates the folder (throws UnauthorizedAccessException when that is not allowed). The
+        /// program always overwrites: a file already at the destination is replaced.
         /// </summary>
         public DownloadItemData(Uri url, string folder, string fileName, bool overwrite) : this()
         {
             Url = url;
             Directory.CreateDirectory(folder);
-            var destination = Path.Combine(folder, fileName);
-            for (var i = 1; !overwrite && File.Exists(destination); i++)
-            {
-                destination = Path.Combine(folder, Path.GetFileNameWithoutExtension(fileName) + "(" + i + ")" + Path.GetExtension(fileName));
-            }
-            FileDestination = destination;
+            FileDestination = Path.Combine(folder, fileName);
         }
 
         public string ID { get; set; }

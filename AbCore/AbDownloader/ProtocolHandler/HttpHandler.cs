@@ -16,14 +16,14 @@ namespace AbDownloader.ProtocolHandler
         /// Downloads the resource into the file. With resume, or after a failed attempt, it goes on
         /// from the bytes already in the file when the server answers the range request.
         /// </summary>
-        public static void Download(Uri uri, string path, bool resume, CancellationToken token, Action<long, long> progress)
+        public static void Download(Uri uri, string path, bool resume, CancellationToken token)
         {
             var errors = 0;
             while (true)
             {
                 try
                 {
-                    Transfer(uri, path, resume, token, progress);
+                    Transfer(uri, path, resume, token);
                     return;
                 }
                 catch (Exception e) when (!token.IsCancellationRequested && IsTransient(e))
@@ -52,7 +52,7 @@ namespace AbDownloader.ProtocolHandler
             }
         }
 
-        private static void Transfer(Uri uri, string path, bool resume, CancellationToken token, Action<long, long> progress)
+        private static void Transfer(Uri uri, string path, bool resume, CancellationToken token)
         {
             var offset = resume && File.Exists(path) ? new FileInfo(path).Length : 0;
             var request = (HttpWebRequest) WebRequest.Create(uri);
@@ -72,7 +72,6 @@ namespace AbDownloader.ProtocolHandler
                     {
                         output.Write(buffer, 0, read);
                         done += read;
-                        progress?.Invoke(done, total);
                     }
                     token.ThrowIfCancellationRequested();
                     if (total >= 0 && done < total) throw new IOException("The connection closed before the end of " + uri);

@@ -21,7 +21,7 @@ namespace AbLanguage.Model
         public CultureInfo CultureInfo { get; private set; }
 
         /// <summary>
-        /// Where the string dictionary lies; null for a language without one.
+        /// Where the string dictionary lies.
         /// </summary>
         public Uri DictionarySource { get; private set; }
     }

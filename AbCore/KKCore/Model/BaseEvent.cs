@@ -8,7 +8,6 @@ namespace KKCore.Model
         Null,
         Succeeded,
         Back,
-        ChangeState,
         OpenSettings,
         OpenPlus,
         OpenShopping

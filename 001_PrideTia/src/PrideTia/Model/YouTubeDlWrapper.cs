@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PrideTia.Model.DataTransferObjects;
@@ -89,20 +90,31 @@ namespace PrideTia.Model
         }
 
         /// <summary>
-        /// Runs youtube-dl on a page URL or a search ("ytsearchN:text") without resolving formats
-        /// and returns shallow Results, carrying the given extractor name.
+        /// Runs youtube-dl on a worker thread on a page URL or a search ("ytsearchN:text") without
+        /// resolving formats and gives up to maxCount shallow Results, carrying the given extractor
+        /// name; none when youtube-dl fails.
         /// </summary>
-        internal List<Result> GetShallowResults(string target, int maxCount, string extractor)
+        internal static Task<IEnumerable<Result>> GetShallowResults(string target, int maxCount, string extractor)
         {
-            var json = ReadJson(GetShallowResultsArgument, target);
-            var entries = json["entries"] as JArray ?? new JArray(json);
-            var results = entries.OfType<JObject>().Take(maxCount).Select(CreateResult).ToList();
-            foreach (var result in results)
+            return Task.Run(() =>
             {
-                result.IsShallow = true;
-                result.Extractor = extractor;
-            }
-            return results;
+                try
+                {
+                    var json = new YouTubeDlWrapper().ReadJson(GetShallowResultsArgument, target);
+                    var entries = json["entries"] as JArray ?? new JArray(json);
+                    var results = entries.OfType<JObject>().Take(maxCount).Select(CreateResult).ToList();
+                    foreach (var result in results)
+                    {
+                        result.IsShallow = true;
+                        result.Extractor = extractor;
+                    }
+                    return (IEnumerable<Result>)results;
+                }
+                catch (Exception)
+                {
+                    return Enumerable.Empty<Result>();
+                }
+            });
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using System.Windows.Input;
 namespace AbMediaPlayer2.ViewModel.Commands
 {
     /// <summary>
-    /// Closes the window given as parameter, else the main window (which ends the program).
+    /// Closes the main window, which ends the program.
     /// </summary>
     public class CloseApplicationCommand : ICommand
     {
@@ -18,11 +18,7 @@ namespace AbMediaPlayer2.ViewModel.Commands
 
         public void Execute(object parameter)
         {
-            Window window = parameter as Window ?? Application.Current.MainWindow;
-            if (window != null)
-            {
-                window.Close();
-            }
+            Application.Current.MainWindow.Close();
         }
     }
 }

@@ -5,7 +5,7 @@ using System.Windows.Input;
 namespace AbMediaPlayer2.ViewModel.Commands
 {
     /// <summary>
-    /// Minimizes the window given as parameter, else the main window.
+    /// Minimizes the main window.
     /// </summary>
     public class MinimizeApplicationCommand : ICommand
     {
@@ -18,11 +18,7 @@ namespace AbMediaPlayer2.ViewModel.Commands
 
         public void Execute(object parameter)
         {
-            Window window = parameter as Window ?? Application.Current.MainWindow;
-            if (window != null)
-            {
-                window.WindowState = WindowState.Minimized;
-            }
+            Application.Current.MainWindow.WindowState = WindowState.Minimized;
         }
     }
 }

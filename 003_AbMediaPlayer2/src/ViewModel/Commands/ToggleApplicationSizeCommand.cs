@@ -5,8 +5,7 @@ using System.Windows.Input;
 namespace AbMediaPlayer2.ViewModel.Commands
 {
     /// <summary>
-    /// Maximizes the window given as parameter (else the main window), or restores it when it is
-    /// maximized.
+    /// Maximizes the main window, or restores it when it is maximized.
     /// </summary>
     public class ToggleApplicationSizeCommand : ICommand
     {
@@ -19,11 +18,8 @@ namespace AbMediaPlayer2.ViewModel.Commands
 
         public void Execute(object parameter)
         {
-            Window window = parameter as Window ?? Application.Current.MainWindow;
-            if (window != null)
-            {
-                window.WindowState = window.WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
-            }
+            Window window = Application.Current.MainWindow;
+            window.WindowState = window.WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
         }
     }
 }

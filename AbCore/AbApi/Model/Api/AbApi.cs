@@ -11,15 +11,10 @@ namespace AbApi.Model.Api
     {
         /// <summary>
         /// Adds the parameters every request carries: the application's name, version and the
-        /// user's language. Creates the dictionary when it is null.
+        /// user's language.
         /// </summary>
         public static void AddStandartParamter(ref Dictionary<string, string> parameter, AppInformation information)
         {
-            if (parameter == null)
-            {
-                parameter = new Dictionary<string, string>();
-            }
-
             parameter["appname"] = information.AppName;
             parameter["version"] = information.Version;
             parameter["language"] = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;

@@ -5,8 +5,8 @@ using System.Windows.Input;
 namespace AbDefault.ViewModel.Commands
 {
     /// <summary>
-    /// Brings a window back to the front: shows it, restores it when minimized and activates it.
-    /// The window is the command parameter, else the application's main window.
+    /// Brings the main window back to the front: shows it, restores it when minimized and
+    /// activates it.
     /// </summary>
     public class ShowApplicationCommand : ICommand
     {
@@ -19,12 +19,7 @@ namespace AbDefault.ViewModel.Commands
 
         public void Execute(object parameter)
         {
-            Window window = parameter as Window ?? Application.Current.MainWindow;
-            if (window == null)
-            {
-                return;
-            }
-
+            Window window = Application.Current.MainWindow;
             window.Show();
             if (window.WindowState == WindowState.Minimized)
             {

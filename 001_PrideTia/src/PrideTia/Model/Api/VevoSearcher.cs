@@ -43,17 +43,7 @@ namespace PrideTia.Model.Api
             {
                 return Task.FromResult(Enumerable.Empty<Result>());
             }
-            return Task.Run(() =>
-            {
-                try
-                {
-                    return (IEnumerable<Result>)new YouTubeDlWrapper().GetShallowResults(query.Trim(), maxCount, GetExtractorName());
-                }
-                catch (Exception)
-                {
-                    return new List<Result>();
-                }
-            });
+            return YouTubeDlWrapper.GetShallowResults(query.Trim(), maxCount, GetExtractorName());
         }
     }
 }

@@ -39,17 +39,7 @@ namespace PrideTia.Model.Api
         public Task<IEnumerable<Result>> Search(string query, int maxCount)
         {
             var target = IsDirectUrl(query) ? query.Trim() : "ytsearch" + maxCount + ":" + query;
-            return Task.Run(() =>
-            {
-                try
-                {
-                    return (IEnumerable<Result>)new YouTubeDlWrapper().GetShallowResults(target, maxCount, GetExtractorName());
-                }
-                catch (Exception)
-                {
-                    return new List<Result>();
-                }
-            });
+            return YouTubeDlWrapper.GetShallowResults(target, maxCount, GetExtractorName());
         }
     }
 }

@@ -19,6 +19,28 @@ namespace TelbeDex.View.Controls
         {
             InitializeComponent();
             _progressTimer.Tick += OnProgressTimerTick;
+            IsVisibleChanged += OnIsVisibleChanged;
+        }
+
+        /// <summary>
+        /// Only a visible player sounds (004 shows one view model in a full and a mini player):
+        /// a hidden one pauses and leaves the model playing; shown again, it goes on from the
+        /// model's progress.
+        /// </summary>
+        private void OnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (_model == null || _model.IsStoped)
+                return;
+            if (IsVisible)
+            {
+                Media.Position = TimeSpan.FromSeconds(_model.Progress);
+                Play();
+            }
+            else
+            {
+                Media.Pause();
+                _progressTimer.Stop();
+            }
         }
 
         private void OnModelChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -38,8 +60,10 @@ namespace TelbeDex.View.Controls
 
         private void Play()
         {
-            Media.Play();
             _model.IsStoped = false;
+            if (!IsVisible)
+                return;
+            Media.Play();
             _progressTimer.Start();
         }
 
@@ -61,7 +85,8 @@ namespace TelbeDex.View.Controls
         }
 
         /// <summary>
-        /// Learns the length and jumps to the starting position.
+        /// Learns the length and jumps to the starting position, or to the model's progress when
+        /// another player of the model has gone further.
         /// </summary>
         private void OnMediaOpened(object sender, RoutedEventArgs e)
         {
@@ -69,8 +94,9 @@ namespace TelbeDex.View.Controls
                 return;
             if (Media.NaturalDuration.HasTimeSpan)
                 _model.Duration = Media.NaturalDuration.TimeSpan.TotalSeconds;
-            if (_model.StartingPosition > 0)
-                Media.Position = TimeSpan.FromSeconds(_model.StartingPosition);
+            var start = Math.Max(_model.StartingPosition, _model.Progress);
+            if (start > 0)
+                Media.Position = TimeSpan.FromSeconds(start);
         }
 
         private void OnMediaEnded(object sender, RoutedEventArgs e)
