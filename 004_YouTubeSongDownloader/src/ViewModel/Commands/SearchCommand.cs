@@ -1,5 +1,8 @@
 using System;
+using System.Globalization;
+using System.Linq;
 using System.Windows.Input;
+using PrideTia.ViewModel.ValidationRules;
 using PrideTia.ViewModel.ViewModels;
 using YouTubeSongDownloader.Model;
 using YouTubeSongDownloader.ViewModel.ViewModels;
@@ -9,7 +12,8 @@ namespace YouTubeSongDownloader.ViewModel.Commands
     /// <summary>
     /// Searches for the text of the search field: a web address is looked up as a URL search,
     /// any other text as a song search. The search is added to the main view model's searches and
-    /// the screen of its results is opened.
+    /// the screen of its results is opened. A web address is accepted only when a supported host
+    /// finds a video in it.
     /// </summary>
     public class SearchCommand : ICommand
     {
@@ -17,13 +21,16 @@ namespace YouTubeSongDownloader.ViewModel.Commands
 
         public bool CanExecute(object parameter)
         {
-            return !string.IsNullOrWhiteSpace(parameter as string);
+            var text = parameter as string;
+            if (string.IsNullOrWhiteSpace(text))
+                return false;
+            return !IsUrl(text.Trim()) || IsVideoUrl(text.Trim());
         }
 
         public void Execute(object parameter)
         {
             var text = ((string) parameter).Trim();
-            var isUrl = Uri.IsWellFormedUriString(text, UriKind.Absolute);
+            var isUrl = IsUrl(text);
             var searchModel = new SearchModel { SearchString = text };
 
             if (isUrl)
@@ -33,6 +40,16 @@ namespace YouTubeSongDownloader.ViewModel.Commands
             searchModel.SearchSong();
 
             MainViewModel.Instance.FiniteStateMaschiene.FireEvent(isUrl ? StateMaschiene.Event.SearchUrl : StateMaschiene.Event.SearchSong);
+        }
+
+        private static bool IsUrl(string text)
+        {
+            return Uri.IsWellFormedUriString(text, UriKind.Absolute);
+        }
+
+        private static bool IsVideoUrl(string url)
+        {
+            return StreamParserModel.Instance.SupportedHosts.Any(host => new ValidVideoUrl { StreamingHostSearcher = host }.Validate(url, CultureInfo.CurrentCulture).IsValid);
         }
     }
 }
