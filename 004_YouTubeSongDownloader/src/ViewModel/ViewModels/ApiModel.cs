@@ -97,7 +97,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
 
             AbApi.Model.Api.AbApi.AddStandartParamter(ref parameter, KKCore.AbstractApplication.Information);
             string response = await InternetHelper.GetRequest(
-                "https://key.vendor.example/index.php", parameter, 15000);
+                AbSettings.G.S.AbApiUrl, parameter, 15000);
 
             return JsonConvert.DeserializeObject<TopSongs>(response);
         }
