@@ -1,12 +1,11 @@
 using System;
 using System.Globalization;
 using System.Windows;
-using System.Windows.Threading;
 using AbApi;
 using AbApi.Models;
+using AbCommonsWPF.Helper;
 using AbLanguage;
 using AbLanguage.Model;
-using AbLog;
 using KKCore;
 using YouTubeSongDownloader.Model.AbApiHandler;
 using YouTubeSongDownloader.Properties;
@@ -34,8 +33,7 @@ namespace YouTubeSongDownloader
         {
             base.OnStartup(e);
             // First of all: the view models and converters read the information.
-            AppStart.SetApplicationInformation();
-            DispatcherUnhandledException += OnDispatcherUnhandledException;
+            AbstractApplication.Information = ApplicationHelper.CreateAppInformation(Settings.Default.Properties);
 
             LanguageHelper.Instance.Initialize(new[]
             {
@@ -57,11 +55,6 @@ namespace YouTubeSongDownloader
         {
             MainViewModel.Instance.Finalise();
             base.OnExit(e);
-        }
-
-        private static void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
-        {
-            Log.Instance.Error("Unhandled exception", e.Exception);
         }
     }
 }

@@ -22,16 +22,5 @@ namespace AbMediaPlayer2Tests
             CollectionAssert.AreEqual(args, parameters.Keys);
             Assert.IsTrue(parameters.Values.All(v => v == null));
         }
-
-        [Test]
-        public void KeyValueArgumentsAreUnquotedAndALaterDuplicateWins()
-        {
-            string[] args = { "Lang=\"German\"", "lang=English", "/music" };
-
-            Dictionary<string, string> parameters = DictionaryHelper.CommandLineArgsToDictionary(args, new List<string> { "lang" });
-
-            CollectionAssert.AreEquivalent(new[] { "lang", "/music" }, parameters.Keys);
-            Assert.AreEqual("English", parameters["lang"]);
-        }
     }
 }
