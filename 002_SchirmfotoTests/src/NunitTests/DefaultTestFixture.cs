@@ -120,13 +120,19 @@ namespace SchirmfotoTests.NunitTests
             string content = "TESTSTRING2 cwacascascknsalkcnaslkcnaslkcnaith üöä and diverse signs as @ and ?$/§&$%";
             string filenameInZipFile = "teststring2.txt";
             string passwordstring = "mypasswordphrasethatilikealot";
-            // Written to the working directory and deleted only when the assert passes.
+            // Written to the working directory and deleted whether or not the assert passes.
             string createdfilepath = Directory.GetCurrentDirectory() + "\\test.data";
 
-            AbLiteRegistration.SharpZipLibHelper.WriteTextToZipFile(content, filenameInZipFile, passwordstring, createdfilepath);
+            try
+            {
+                AbLiteRegistration.SharpZipLibHelper.WriteTextToZipFile(content, filenameInZipFile, passwordstring, createdfilepath);
 
-            Assert.True(AbLiteRegistration.SharpZipLibHelper.GetZippedTextFileAsString(filenameInZipFile, passwordstring, createdfilepath) == content);
-            File.Delete(createdfilepath);
+                Assert.True(AbLiteRegistration.SharpZipLibHelper.GetZippedTextFileAsString(filenameInZipFile, passwordstring, createdfilepath) == content);
+            }
+            finally
+            {
+                File.Delete(createdfilepath);
+            }
 
         }
 

@@ -23,7 +23,9 @@ namespace SchirmfotoTests.NunitTests
             if (codebase != null)
             {
                 /* fix string of adress*/
-                codebase = codebase.Replace("Tests", "");
+                int testsIndex = codebase.LastIndexOf("Tests", StringComparison.Ordinal);
+                if (testsIndex >= 0)
+                    codebase = codebase.Remove(testsIndex, "Tests".Length);
 
                 SettingsPropertyCollection settingspropetycollection = Schirmfoto.Properties.Settings.Default.Properties;
 

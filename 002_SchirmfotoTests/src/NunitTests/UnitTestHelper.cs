@@ -105,9 +105,8 @@ namespace SchirmfotoTests.NunitTests
                 XmlNode programLanguageInPad = padXMLdocObrotia.GetElementsByTagName("Program_Language")[0];
                 if (!String.IsNullOrEmpty(programLanguageInPad.InnerText))
                 {
-                    // Split on ',' alone keeps spaces after the commas, so "de, en" yields " en",
-                    // which matches only names containing that space.
-                    List<string> languagesInPad = new List<string>(programLanguageInPad.InnerText.ToLower().Split(','));
+                    // Entries are trimmed, so "de, en" yields "en".
+                    List<string> languagesInPad = new List<string>(programLanguageInPad.InnerText.ToLower().Split(',').Select(lang => lang.Trim()));
 
                     foreach (LanguageInfo li in abflextrans.AllLanguages)
                     {

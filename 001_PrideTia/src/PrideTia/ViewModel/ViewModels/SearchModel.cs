@@ -54,33 +54,40 @@ namespace PrideTia.ViewModel.ViewModels
             // complete change.
             var tmpResults = new List<ResultsValueObject>();
 
-            // if it's a direct link:
-            foreach (var streamingHostSearcher in StreamParserModel.Instance.SupportedHosts)
+            try
             {
-                // test for direct url
-                if (streamingHostSearcher.IsDirectUrl(SearchString))
-                {
-                    tmpResults.Add(await GetResultsFromStreamingHostSearcher(streamingHostSearcher));
-                    // directUrl -> only search this service than skip rest
-                    break;
-                }
-            }
-
-            // directUrl failed -> search for results
-            if (tmpResults.Count == 0)
-            {
-                // Each host is awaited in turn, so the total time is the sum of all hosts' search
-                // times.
+                // if it's a direct link:
                 foreach (var streamingHostSearcher in StreamParserModel.Instance.SupportedHosts)
                 {
-                    tmpResults.Add(await GetResultsFromStreamingHostSearcher(streamingHostSearcher));
+                    // test for direct url
+                    if (streamingHostSearcher.IsDirectUrl(SearchString))
+                    {
+                        tmpResults.Add(await GetResultsFromStreamingHostSearcher(streamingHostSearcher));
+                        // directUrl -> only search this service than skip rest
+                        break;
+                    }
+                }
+
+                // directUrl failed -> search for results
+                if (tmpResults.Count == 0)
+                {
+                    // Each host is awaited in turn, so the total time is the sum of all hosts' search
+                    // times.
+                    foreach (var streamingHostSearcher in StreamParserModel.Instance.SupportedHosts)
+                    {
+                        tmpResults.Add(await GetResultsFromStreamingHostSearcher(streamingHostSearcher));
+                    }
                 }
             }
+            finally
+            {
+                // Also when a host's search throws: the busy flag clears and the results of the hosts
+                // asked so far are published; the exception still reaches an awaiting caller.
+                IsSearching = false;
 
-            IsSearching = false;
-
-            // A new list instance makes the setter's Equals check fail, so PropertyChanged fires.
-            Results = tmpResults;
+                // A new list instance makes the setter's Equals check fail, so PropertyChanged fires.
+                Results = tmpResults;
+            }
         }
 
         public List<ResultsValueObject> Results
