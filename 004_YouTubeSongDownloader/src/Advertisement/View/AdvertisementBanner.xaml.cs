@@ -38,11 +38,13 @@ namespace YouTubeSongDownloader.Advertisement.View
         }
 
         /// <summary>
-        /// Each non-null context adds a PropertyChanged handler. A context of another type throws
-        /// on the cast.
+        /// The PropertyChanged handler leaves the old context and joins each non-null new one. A
+        /// context of another type throws on the cast.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
+            if (dependencyPropertyChangedEventArgs.OldValue != null)
+                ((AdvertisementViewModel) dependencyPropertyChangedEventArgs.OldValue).PropertyChanged -= AdvertisementViewModelOnPropertyChanged;
             if (dependencyPropertyChangedEventArgs.NewValue == null)
                 return;
 
@@ -114,13 +116,15 @@ namespace YouTubeSongDownloader.Advertisement.View
 
         private void CycleTimerOnElapsed(object sender, System.Timers.ElapsedEventArgs elapsedEventArgs)
         {
-            _cycleTimer.Enabled = (_currentAdvertisement.Content.Count > 1);
-            if (_currentAdvertisement.Content.Count == 0)
-                return;
-            // The index wraps around: with 3 items it goes 0, 1, 2, 0.
-            _advertisementIndex = (_currentAdvertisement.Content.Count == ++_advertisementIndex) ? 0 : _advertisementIndex;
+            // All of it runs on the GUI thread, where SetCurrentAdvertisement replaces the content,
+            // so the index always belongs to the content it indexes.
             ViewHelper.ExecuteOnGuiThread(() =>
             {
+                _cycleTimer.Enabled = (_currentAdvertisement.Content.Count > 1);
+                if (_currentAdvertisement.Content.Count == 0)
+                    return;
+                // The index wraps around: with 3 items it goes 0, 1, 2, 0.
+                _advertisementIndex = (_currentAdvertisement.Content.Count == ++_advertisementIndex) ? 0 : _advertisementIndex;
                 ChangeAdvertisement(_currentAdvertisement.Content[_advertisementIndex]);
             });
             

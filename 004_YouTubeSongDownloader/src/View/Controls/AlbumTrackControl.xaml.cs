@@ -65,13 +65,14 @@ namespace YouTubeSongDownloader.View.Controls
 
         /// <summary>
         /// Follows the bound track view model and unsubscribes from the old one, so a reused
-        /// control does not react to a track it no longer shows.
+        /// control does not react to a track it no longer shows. A row that leaves its list gets
+        /// the disconnected DataContext, which is no track.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            if (dependencyPropertyChangedEventArgs.OldValue != null)
+            if (dependencyPropertyChangedEventArgs.OldValue is AlbumSearchTrackViewModel)
                 ((AlbumSearchTrackViewModel)dependencyPropertyChangedEventArgs.OldValue).PropertyChanged -= ModelOnPropertyChanged;
-            if (dependencyPropertyChangedEventArgs.NewValue != null)
+            if (dependencyPropertyChangedEventArgs.NewValue is AlbumSearchTrackViewModel)
                 ((AlbumSearchTrackViewModel)dependencyPropertyChangedEventArgs.NewValue).PropertyChanged += ModelOnPropertyChanged;
         }
 

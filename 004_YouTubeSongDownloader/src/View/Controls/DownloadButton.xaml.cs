@@ -35,8 +35,10 @@ namespace YouTubeSongDownloader.View.Controls
             _timeout = new Timeout(4000, true).OnComplete(delegate { Close(); });
 
             // The pop-up closes when the app state changes or when the button is hidden, so it
-            // does not stay open over a different screen.
-            MainViewModel.Instance.PropertyChanged += StateModelOnPropertyChanged;
+            // does not stay open over a different screen. The state is followed only while the
+            // button is loaded, so the view model does not hold discarded buttons.
+            Loaded += delegate { MainViewModel.Instance.PropertyChanged += StateModelOnPropertyChanged; };
+            Unloaded += delegate { MainViewModel.Instance.PropertyChanged -= StateModelOnPropertyChanged; };
             IsVisibleChanged += OnIsVisibleChanged;
         }
 
@@ -53,11 +55,12 @@ namespace YouTubeSongDownloader.View.Controls
         }
 
         /// <summary>
-        /// A null DataContext leaves Song unchanged.
+        /// A null DataContext, or the disconnected one of a row that leaves its list, leaves Song
+        /// unchanged.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            SongValueObject song = (SongValueObject) dependencyPropertyChangedEventArgs.NewValue;
+            SongValueObject song = dependencyPropertyChangedEventArgs.NewValue as SongValueObject;
             if (song == null) return;
             Song = song;
         }

@@ -3,6 +3,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media.Imaging;
 using YouTubeSongDownloader.Model;
 using YouTubeSongDownloader.ViewModel.ValueObjects;
@@ -75,11 +76,13 @@ namespace YouTubeSongDownloader.View.Controls
         }
 
         /// <summary>
-        /// Keeps the bound value object so the checkbox handlers can update it. Any DataContext
-        /// that is not a SongValueObject makes the cast throw InvalidCastException.
+        /// Keeps the bound value object so the checkbox handlers can update it. A row that leaves
+        /// its list gets a null or disconnected DataContext and keeps its song; any other
+        /// DataContext that is not a SongValueObject makes the cast throw InvalidCastException.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
+            if (dependencyPropertyChangedEventArgs.NewValue == null || dependencyPropertyChangedEventArgs.NewValue == BindingOperations.DisconnectedSource) return;
             var songValueObject = (SongValueObject) dependencyPropertyChangedEventArgs.NewValue;
             if (songValueObject == null)
             {

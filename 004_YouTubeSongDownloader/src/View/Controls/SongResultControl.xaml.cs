@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using PrideTia.Model.DataTransferObjects;
 using PrideTia.ViewModel.ValueObjects;
@@ -48,10 +49,12 @@ namespace YouTubeSongDownloader.View.Controls
         /// <summary>
         /// Rebuilds the visible list on every DataContext change. _all keeps every result in source
         /// order, and SongList shows the first ShowCount. Five results show three with "more"
-        /// visible; two results show both with "more" hidden.
+        /// visible; two results show both with "more" hidden. A group that leaves its list gets a
+        /// null or disconnected DataContext and keeps its results.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
+            if (dependencyPropertyChangedEventArgs.NewValue == null || dependencyPropertyChangedEventArgs.NewValue == BindingOperations.DisconnectedSource) return;
             var resultsValueObject = (ResultsValueObject) dependencyPropertyChangedEventArgs.NewValue;
             _all = new List<SongValueObject>();
             foreach (var result in resultsValueObject.Results)
@@ -60,6 +63,8 @@ namespace YouTubeSongDownloader.View.Controls
             }
 
             SongList.Clear();
+            // The new results start expanded, so a collapsed group's old results are dropped.
+            _hiddenList.Clear();
             if (ShowCount >= _all.Count)
             {
                 foreach (var songValueObject in _all)

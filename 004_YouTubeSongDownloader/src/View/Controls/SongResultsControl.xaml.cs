@@ -22,11 +22,12 @@ namespace YouTubeSongDownloader.View.Controls
         }
 
         /// <summary>
-        /// The subscription starts only once the banner has loaded. Loaded can fire more than once,
-        /// and each time adds another subscription.
+        /// The subscription starts only once the banner has loaded. Loaded fires again each time
+        /// the screen is shown again, so the subscription is first removed, keeping it to one.
         /// </summary>
         private void AdvertismentBannerOnLoaded(object sender, RoutedEventArgs e)
         {
+            MainViewModel.Instance.PropertyChanged -= InstanceOnPropertyChanged;
             MainViewModel.Instance.PropertyChanged += InstanceOnPropertyChanged;
             _advertisementViewModel = ((AdvertisementBanner) sender).DataContext as AdvertisementViewModel;
         }

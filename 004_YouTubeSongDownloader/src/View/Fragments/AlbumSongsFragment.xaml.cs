@@ -100,6 +100,8 @@ namespace YouTubeSongDownloader.View.Fragments
         private void OnUncheck(object sender, RoutedEventArgs e)
         {
             AlbumSearchReleaseViewModel viewModel = (AlbumSearchReleaseViewModel)((CheckBox)sender).DataContext;
+            if (viewModel == null)
+                return;
             if (viewModel.Tracks != null)
             {
                 foreach (AlbumSearchTrackViewModel track in viewModel.Tracks)

@@ -172,11 +172,13 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
             if (_release.ReleaseTracksLoaded) return;
 
             _cancelTokenSourceLoadingTracks = new CancellationTokenSource();
+            var ct = _cancelTokenSourceLoadingTracks.Token;
             IsTracksLoading = true;
             try
             {
 
-                await Task.Factory.StartNew(async () =>
+                // Task.Run awaits the inner lambda to its end, not only to its first await.
+                await Task.Run(async () =>
                 {
                     List<ReleaseTrack> tracks;
                     try
@@ -190,6 +192,9 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
                         tracks = new List<ReleaseTrack>();
                         MainViewModel.Instance.ErrorModel?.AddError(new ErrorValueObject(ErrorValuePriority.Medium, ErrorValueReason.InernetConnectionIssue));
                     }
+                    // A load cancelled by Dispose or a newer load applies nothing; the newer load
+                    // fetches again, because ReleaseTracksLoaded is still false.
+                    if (ct.IsCancellationRequested) return;
                     _release.ReleaseTracks = tracks;
                     _release.ReleaseTracksLoaded = true;
 

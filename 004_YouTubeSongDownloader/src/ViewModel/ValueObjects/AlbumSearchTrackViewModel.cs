@@ -137,7 +137,9 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
             IsYouTubeSearchRunning = true;
             YouTubeItems.Clear();
 
-            Task.Factory.StartNew(async () =>
+            // Task.Run lets the continuation wait for the whole search, so the source stays
+            // until then and a newer search can cancel it.
+            Task.Run(async () =>
             {
                 var songList = await GenerateSongValueObjectList();
 
@@ -329,7 +331,8 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
 
             
             var durationTrackSeconds = track.Duration.Value / 1000;
-            var errorSeconds = durationTrackSeconds / 10;
+            // At least one second, so a track shorter than ten seconds does not divide by zero.
+            var errorSeconds = Math.Max(1, durationTrackSeconds / 10);
             var durationResultSeconds = StringHelper.ParseTime(song?.Result?.Duration);
             var result = (int)Math.Floor((double)Math.Abs(durationTrackSeconds - durationResultSeconds) / errorSeconds) * 3;
             

@@ -77,13 +77,14 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
 	    }
 
 	    /// <summary>
-	    /// Additions carry no OldItems and are ignored. Only removals or replacements that include
-	    /// this item pass.
+	    /// Additions carry no OldItems and are ignored. A clear, and removals or replacements that
+	    /// include this item, untick it, since it has left the list.
 	    /// </summary>
 	    private void DownloadListOnCollectionChanged(object sender, NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
         {
             if (notifyCollectionChangedEventArgs.OldItems == null)
             {
+                if (notifyCollectionChangedEventArgs.Action == NotifyCollectionChangedAction.Reset) IsChecked = false;
                 return;
             }
 
@@ -92,7 +93,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
                 return;
             }
 
-            MainViewModel.Instance.DownloadModel.DownloadList.Remove(this);
+            IsChecked = false;
         }
 
 		/// <summary>
