@@ -76,11 +76,12 @@ namespace AbMediaPlayer2.AsyncWorker
 
         private List<MediaItem> getMediaItems(String folderPath)
         {
-            // Only logs; GetFiles below still throws for a missing folder, which ends the whole
-            // scan.
+            // A folder deleted or unavailable since it was chosen is logged and skipped, so the
+            // other folders are still scanned.
             if (!Directory.Exists(folderPath))
             {
                 log.Error("Directory not found: " + folderPath);
+                return new List<MediaItem>();
             }
 
             List<MediaItem> items = new List<MediaItem>();

@@ -23,9 +23,9 @@ namespace AbMediaPlayer2.Helper
                 {
                     if (!string.IsNullOrEmpty(commandLineArg))
                     {
-                        // While a quoted value is open, any arg without "=" is taken here as a
-                        // plain key and is not added to the pending value.
-                        if (!commandLineArg.Contains("="))
+                        // An arg without "=" is a plain key, unless a quoted value is open, which
+                        // it then continues.
+                        if (string.IsNullOrEmpty(helperValue) && !commandLineArg.Contains("="))
                         {
                             if (inputDictionary.ContainsKey(commandLineArg))
                             {

@@ -15,6 +15,7 @@ namespace AbMediaPlayer2.Service
 
         private Timer itemTimer;
         private List<string> idleItems;
+        private readonly object idleItemsLock = new object();
 
         public event MediaItemEvent AddMediaItemEvent;
 
@@ -31,14 +32,22 @@ namespace AbMediaPlayer2.Service
 
         /// <summary>
         /// This runs on a thread-pool thread. A locked file is kept for the next tick, and an
-        /// unlocked file is parsed once and dropped whether or not it was supported.
+        /// unlocked file is parsed once and dropped whether or not it was supported. Each tick
+        /// takes the queued paths for itself, so paths queued meanwhile and overlapping ticks
+        /// never touch the list it walks.
         /// </summary>
         private void CheckForPermissionToAddItemfile(object sender, ElapsedEventArgs e)
         {
             List<string> notAddedYet = new List<string>();
-            if (this.idleItems != null && this.idleItems.Count > 0)
+            List<string> currentIdleItems;
+            lock (idleItemsLock)
             {
-                foreach(var currentIdleItem in idleItems)
+                currentIdleItems = this.idleItems;
+                this.idleItems = new List<string>();
+            }
+            if (currentIdleItems != null && currentIdleItems.Count > 0)
+            {
+                foreach(var currentIdleItem in currentIdleItems)
                 {
                     if (!string.IsNullOrWhiteSpace(currentIdleItem))
                     {
@@ -70,14 +79,14 @@ namespace AbMediaPlayer2.Service
                     }
                 }
             }
-            // The list is replaced instead of edited so that the foreach above never sees its own
-            // collection change.
-            this.idleItems = notAddedYet;
-
-            //wenn keine weitere Items mehr da sind diesen Timer beenden!
-            if (this.idleItems.Count == 0)
+            // The locked files go back to the queue, after the paths queued meanwhile.
+            lock (idleItemsLock)
             {
-                this.itemTimer.Stop();
+                this.idleItems.AddRange(notAddedYet);
+
+                //wenn keine weitere Items mehr da sind diesen Timer beenden!
+                // Otherwise it runs on, even where an overlapping tick stopped it meanwhile.
+                this.itemTimer.Enabled = this.idleItems.Count > 0;
             }
         }
 
@@ -87,8 +96,11 @@ namespace AbMediaPlayer2.Service
         /// </summary>
         public void AddIdleItem(string itemPath)
         {
-            this.itemTimer.Start();
-            this.idleItems.Add(itemPath);
+            lock (idleItemsLock)
+            {
+                this.itemTimer.Start();
+                this.idleItems.Add(itemPath);
+            }
         }
 
         /// <summary>

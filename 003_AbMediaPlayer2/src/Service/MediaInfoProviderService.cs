@@ -92,17 +92,14 @@ namespace AbMediaPlayer2.Service
             // harmonizing.
             if (item.GetType() == typeof(AudioItem))
             {
-                // Artist is never set here. The performers are written into Title, and the tag
-                // title is appended after them.
                 if (tag.Performers != null && tag.Performers.Length>0)
                 {
-                    ((AudioItem)item).Title = this.ExtractArtists(tag.Performers);
+                    ((AudioItem)item).Artist = this.ExtractArtists(tag.Performers);
                 }
 
-                // With no performers this yields " - Song", with a leading separator.
                 if (!string.IsNullOrWhiteSpace(tag.Title))
                 {
-                    ((AudioItem)item).Title += " - " + tag.Title;
+                    ((AudioItem)item).Title = tag.Title;
                 }
 
                 if (!string.IsNullOrWhiteSpace(tag.Album))
@@ -110,8 +107,7 @@ namespace AbMediaPlayer2.Service
                     ((AudioItem)item).Album = tag.Album;
                 }
 
-                // The file name without its extension is used only when neither performers nor a
-                // title were found.
+                // The file name without its extension is used only when the tag has no title.
                 if (string.IsNullOrWhiteSpace(((AudioItem)item).Title))
                 {
                     ((AudioItem)item).Title = Path.GetFileNameWithoutExtension(item.Path);

@@ -22,5 +22,15 @@ namespace AbMediaPlayer2Tests
             CollectionAssert.AreEqual(args, parameters.Keys);
             Assert.IsTrue(parameters.Values.All(v => v == null));
         }
+
+        [Test]
+        public void AQuotedValueSplitAtItsSpacesIsJoinedAgain()
+        {
+            string[] args = { "name=\"My", "Big", "File\"" };
+
+            Dictionary<string, string> parameters = DictionaryHelper.CommandLineArgsToDictionary(args, new List<string>());
+
+            CollectionAssert.AreEqual(new Dictionary<string, string> { { "name", "My Big File" } }, parameters);
+        }
     }
 }

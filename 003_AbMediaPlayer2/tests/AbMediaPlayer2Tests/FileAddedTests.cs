@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using AbMediaPlayer2.Model;
@@ -74,6 +75,32 @@ namespace AbMediaPlayer2Tests
             _service.AddIdleItem(path);
 
             Assert.IsFalse(_raised.Wait(7000));
+        }
+
+        [Test]
+        public void APathQueuedWhileItemsAreRaisedIsRaisedOnTheNextTick()
+        {
+            string first = MediaFiles.Audio(_folder, "first.mp3");
+            string second = MediaFiles.Audio(_folder, "second.mp3");
+            var raised = new List<string>();
+            var secondRaised = new ManualResetEventSlim();
+            _service.AddMediaItemEvent += (sender, item) =>
+            {
+                raised.Add(item.Path);
+                if (item.Path == first)
+                {
+                    _service.AddIdleItem(second);
+                }
+                else
+                {
+                    secondRaised.Set();
+                }
+            };
+
+            _service.AddIdleItem(first);
+
+            Assert.IsTrue(secondRaised.Wait(20000), "The path queued meanwhile was not raised.");
+            CollectionAssert.AreEqual(new[] { first, second }, raised);
         }
     }
 }

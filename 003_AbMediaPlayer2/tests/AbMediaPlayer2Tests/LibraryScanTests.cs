@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -35,7 +36,7 @@ namespace AbMediaPlayer2Tests
             Directory.Delete(_folder, true);
         }
 
-        private static List<MediaItem> Scan(params string[] libraryPaths)
+        private static List<MediaItem> Scan(Action afterStart, params string[] libraryPaths)
         {
             var helper = new MediaProviderHelper();
             ObservableCollection<MediaItem> loaded = null;
@@ -47,6 +48,7 @@ namespace AbMediaPlayer2Tests
             };
 
             helper.GetMediaItemsAsync(libraryPaths);
+            afterStart?.Invoke();
 
             Assert.IsTrue(done.Wait(30000), "The scan did not finish.");
             return loaded.ToList();
@@ -55,7 +57,7 @@ namespace AbMediaPlayer2Tests
         [Test]
         public void ScanOfAFolderGivesItsAudioAndVideoItems()
         {
-            List<MediaItem> items = Scan(_folder);
+            List<MediaItem> items = Scan(null, _folder);
 
             Assert.AreEqual(2, items.Count, "notes.txt is no media and is skipped");
             var audio = items.OfType<AudioItem>().Single();
@@ -78,9 +80,24 @@ namespace AbMediaPlayer2Tests
         {
             string missing = Path.Combine(_folder, "missing");
 
-            List<MediaItem> items = Scan(_audioPath, missing, _folder);
+            List<MediaItem> items = Scan(null, _audioPath, missing, _folder);
 
             CollectionAssert.AreEquivalent(new[] { _audioPath, _videoPath }, items.Select(i => i.Path));
+        }
+
+        [Test]
+        public void AFolderDeletedWhileTheScanRunsIsSkipped()
+        {
+            string many = Directory.CreateDirectory(Path.Combine(_folder, "many")).FullName;
+            for (int i = 0; i < 100; i++)
+            {
+                File.Copy(_audioPath, Path.Combine(many, i + ".mp3"));
+            }
+            string deleted = Directory.CreateDirectory(Path.Combine(_folder, "deleted")).FullName;
+
+            List<MediaItem> items = Scan(() => Directory.Delete(deleted), many, deleted);
+
+            Assert.AreEqual(100, items.Count);
         }
     }
 }

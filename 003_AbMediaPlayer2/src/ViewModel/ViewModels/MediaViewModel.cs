@@ -369,7 +369,7 @@ namespace AbMediaPlayer2.ViewModel.ViewModels
                 if (App.CommandLineParameters.Count > 0)
                 {
                     // One slot per parameter. A parameter that is neither an existing folder nor
-                    // an existing file leaves its slot null.
+                    // an existing file leaves its slot null, and the null slots are dropped below.
                     LibraryPaths = new String[App.CommandLineParameters.Count];
                     argumentPath = App.CommandLineParameters.First().Key;
                     int parameterIndex = 0;
@@ -392,13 +392,15 @@ namespace AbMediaPlayer2.ViewModel.ViewModels
 
                         parameterIndex++;
                     }
+
+                    LibraryPaths = LibraryPaths.Where(p => p != null).ToArray();
                 }
 
 
                 // otherwise fallback to default MyMusic Folder
                 if (LibraryPaths == null || LibraryPaths.Length == 0)
                 {
-                    if (LibraryPaths == null)
+                    if (LibraryPaths == null || LibraryPaths.Length == 0)
                     {
                         LibraryPaths = new String[1];
                     }
@@ -694,9 +696,8 @@ namespace AbMediaPlayer2.ViewModel.ViewModels
                         PlayingMediaItem.IsPlaying = true;
                     }
                     SongStatusVisibility = Visibility.Visible;
-                    // PlayingMediaItem is dereferenced here without the null check used just
-                    // above.
-                    if (PlayingMediaItem.GetType() == typeof(VideoItem))
+                    // With no item marked as playing, the video surface stays collapsed.
+                    if (PlayingMediaItem?.GetType() == typeof(VideoItem))
                     {
                         VideoPlayerVisibility = Visibility.Visible;
                         mediaPlayer.IsHitTestVisible = true;
@@ -962,6 +963,8 @@ namespace AbMediaPlayer2.ViewModel.ViewModels
                 {
                     return true;
                 }
+
+                return false;
             }
 
             if (item.GetType() == typeof(AudioItem))
@@ -1003,6 +1006,8 @@ namespace AbMediaPlayer2.ViewModel.ViewModels
         /// </summary>
         private void InitializeFileWatcher()
         {
+            // The watchers of the last load stop before new ones are made.
+            watchers?.ForEach(w => w.Dispose());
             watchers = new List<FileSystemWatcher>();
 
             foreach (String value in LibraryPaths)
