@@ -504,6 +504,11 @@ namespace YouTubeSongDownloader.Model
             }
             catch (FfmpegWrapperException)
             {
+                // The failed output is removed so the last attempt writes to the same path.
+                if (ZlpIOHelper.FileExists(arguments.OutputFile))
+                {
+                    ZlpIOHelper.DeleteFile(arguments.OutputFile);
+                }
                 arguments.AudioFormat = CodecInfo.AudioFormatType.MP3;
                 ExecuteFfmpeg(arguments);
             }
@@ -533,9 +538,18 @@ namespace YouTubeSongDownloader.Model
                 arguments.AudioStreamCopyMode =
                     FfmpegWrapperParameters.FfmpegStreamCopyMode.Convert;
                 arguments.AudioBitrate = AudioBitrate;
+                // The source audio does not fit, so it becomes Vorbis, which every container takes
+                // (the same fallback as in ConvertVideo).
+                arguments.AudioFormat = CodecInfo.AudioFormatType.Vorbis;
             }
 
-            VideoHasToBeConverted(videoMetaInformation, videoFormat);
+            // Only WebM video going into Mpeg4 or Avi is re-encoded, as in ConvertVideo.
+            if (VideoHasToBeConverted(videoMetaInformation, videoFormat))
+            {
+                arguments.VideoStreamCopyMode = FfmpegWrapperParameters.FfmpegStreamCopyMode.Convert;
+                arguments.VideoFormat = videoFormat;
+                arguments.UseSameQuality = true;
+            }
             
             
             do
@@ -548,9 +562,10 @@ namespace YouTubeSongDownloader.Model
                 }
                 catch (FfmpegWrapperException)
                 {
-                    if (File.Exists(destination))
+                    // The failed output, not a file that was already at destination.
+                    if (File.Exists(arguments.OutputFile))
                     {
-                        File.Delete(destination);
+                        File.Delete(arguments.OutputFile);
                     }
 
                     throw;
