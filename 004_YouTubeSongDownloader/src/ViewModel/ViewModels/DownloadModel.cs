@@ -176,20 +176,26 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
 
                 item.Status = ViewHelper.GetLanguageResourceString(StatusPostCopy);
                 item.FinalFiles = new List<string>();
+                var failedTransfers = new List<string>();
                 foreach (var fullPath in locations)
                 {
                     // Normalization runs on the path in the download cache before the copy, so the
                     // delivered file is the normalized one.
                     if (MainViewModel.Instance.Settings.NormalizeMp3)
                         await Api.NormalizeFile(new StatusVo(), fullPath);
-                    TransferFile(item, fullPath);
+                    if (!TransferFile(item, fullPath))
+                    {
+                        failedTransfers.Add(fullPath);
+                        item.HasError = true;
+                        item.ErrorDetail = "Could not copy " + fullPath;
+                    }
                 }
 
                 // Union removes duplicate paths, so a file listed as both a download and an
                 // intermediate is deleted once. Every cache file of the item is removed, including
-                // the converted outputs that were just copied. A failed delete is logged and does
-                // not stop the rest.
-                foreach (var location in GetFileLocations(item).Union(locations).Union(deleteLocations))
+                // the converted outputs that were just copied, but not a file whose copy failed. A
+                // failed delete is logged and does not stop the rest.
+                foreach (var location in GetFileLocations(item).Union(locations).Union(deleteLocations).Except(failedTransfers))
                 {
                     try
                     {
@@ -517,7 +523,8 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
         /// The file name is the song title with invalid path characters replaced, placed in the
         /// shared download cache. A single format becomes one download item, and an HLS playlist is
         /// fetched through the M3U8 container parser and saved as .mp4. Several formats are grouped
-        /// under one DownloadManager, so the item is tracked through a single download item.
+        /// under one DownloadManager, so the item is tracked through a single download item. A
+        /// download cache that may not be created is reported, and nothing is queued.
         /// </summary>
         private void Downloading(DownloadItemValueObject item, List<Format> formats)
         {
@@ -532,8 +539,17 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                 {
                     var filePath = item.SongValueObject.Title + ".mp4";
                     filePath = FileSystemHelper.ReplaceInvalidPathChars(filePath);
-                    item.DownloadItem = new DownloadContainer(new AbDownloader.ContainerParser.M3U8Parser(),
+                    try
+                    {
+                        item.DownloadItem = new DownloadContainer(new AbDownloader.ContainerParser.M3U8Parser(),
                         new Uri(format.Url), filePath, DownloadCacheFolder);
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        MainViewModel.Instance.ErrorModel?.AddError(new ErrorValueObject(ErrorValuePriority.Medium,
+                            ErrorValueReason.FileAuthorizationIssueDownloadCache));
+                        return;
+                    }
                 }
                 else
                 {
@@ -549,6 +565,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                     {
                         MainViewModel.Instance.ErrorModel?.AddError(new ErrorValueObject(ErrorValuePriority.Medium,
                             ErrorValueReason.FileAuthorizationIssueDownloadCache));
+                        return;
                     }
                 }
                 // FileExtension is stored with a leading dot here, unlike the format extensions in
@@ -562,9 +579,19 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                 {
                     var filePath = item.SongValueObject.Title + "." + format.Extension;
                     filePath = FileSystemHelper.ReplaceInvalidPathChars(filePath);
-                    IDownloadItem downloadItem = new DownloadItem(new DownloadItemData(
+                    IDownloadItem downloadItem;
+                    try
+                    {
+                        downloadItem = new DownloadItem(new DownloadItemData(
                         new Uri(format.Url), DownloadCacheFolder, filePath
                         , true));
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        MainViewModel.Instance.ErrorModel?.AddError(new ErrorValueObject(ErrorValuePriority.Medium,
+                            ErrorValueReason.FileAuthorizationIssueDownloadCache));
+                        return;
+                    }
                     manager.DownloadItems.Add(downloadItem);
                     item.Downloads.Add(Tuple.Create(downloadItem, format, new SpecificPostProcessValueObject { FileExtension = "." + format.Extension }));
                 }
@@ -600,8 +627,9 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
         }
 
         /// <summary>
-        /// A shallow result is re-parsed with youtube-dl first. Any exception yields an empty list,
-        /// which ends the process in Downloading without queuing anything.
+        /// A shallow result is re-parsed with youtube-dl first. Any exception marks the item with
+        /// its message and yields an empty list, which ends the process in Downloading without
+        /// queuing anything.
         /// </summary>
         private async Task<List<Format>> PreProcess(DownloadItemValueObject item)
         {
@@ -615,8 +643,10 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                 }
                 returnValue = GetBestFormat(item.SongValueObject.Result, item.PostProcessValueObject);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                item.HasError = true;
+                item.ErrorDetail = e.Message;
             }
             return returnValue;
         }
@@ -1008,14 +1038,16 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
             {
                 return null;
             }
-            var wc = new WebClient();
-            var fileName = thumbnail.Id + thumbnail.OriginUrl.Substring(thumbnail.OriginUrl.LastIndexOf('.'));
-            var uri = new Uri(thumbnail.OriginUrl);
-            var localUri = ZlpPathHelper.Combine(XmlModelStorer.GetStoragePath(AbstractApplication.Information), ThumbnailFolder, fileName);
             BitmapImage returnImage;
             try
             {
+                var fileName = thumbnail.Id + thumbnail.OriginUrl.Substring(thumbnail.OriginUrl.LastIndexOf('.'));
+                var uri = new Uri(thumbnail.OriginUrl);
+                var localUri = ZlpPathHelper.Combine(XmlModelStorer.GetStoragePath(AbstractApplication.Information), ThumbnailFolder, fileName);
+                using (var wc = new WebClient())
+                {
                     await wc.DownloadFileTaskAsync(uri, localUri);
+                }
                 returnImage = new BitmapImage(new Uri(localUri));
             }
             catch (Exception)
