@@ -47,7 +47,7 @@ namespace TelbeDex.View
         private void ParseModelOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             var result = _parseModel.Result;
-            if (e.PropertyName == "IsPasring" && !_parseModel.IsPasring && result.IsShallow)
+            if (e.PropertyName == "IsParsing" && !_parseModel.IsParsing && result.IsShallow)
             {
                 Dispatcher.Invoke(() => Title = "Could not load " + result.WebpageUrl);
             }

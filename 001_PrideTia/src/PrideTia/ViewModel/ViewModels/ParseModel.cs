@@ -11,7 +11,7 @@ namespace PrideTia.ViewModel.ViewModels
 {
 	public class ParseModel : INotifyPropertyChanged
 	{
-		private bool _isPasring;
+		private bool _isParsing;
 		private Result _result;
 		private readonly YouTubeDlWrapper _youTubeDlWrapper = new YouTubeDlWrapper();
 
@@ -23,7 +23,7 @@ namespace PrideTia.ViewModel.ViewModels
 		/// Runs on a background task. Replaces a shallow Result with the full details fetched from
 		/// its WebpageUrl.
 		/// </summary>
-		private void FobarParse()
+		private void Parse()
 		{
 			if (Result == null || string.IsNullOrWhiteSpace(Result.WebpageUrl))
 				return;
@@ -35,7 +35,7 @@ namespace PrideTia.ViewModel.ViewModels
 
 			try
 			{
-				IsPasring = true;
+				IsParsing = true;
 				// The wrapper is shared, so Stop is called on it before each lookup.
 				_youTubeDlWrapper.Stop();
 				Result = _youTubeDlWrapper.GetResultsForUrl(Result.WebpageUrl, null);
@@ -46,18 +46,18 @@ namespace PrideTia.ViewModel.ViewModels
 			finally
 			{
 				// Reset in finally so the busy flag clears even when the lookup throws.
-				IsPasring = false;
+				IsParsing = false;
 			}
 		}
 
-		public bool IsPasring
+		public bool IsParsing
 		{
-			get { return _isPasring; }
+			get { return _isParsing; }
 			set
 			{
-				if (value == _isPasring)
+				if (value == _isParsing)
 					return;
-				_isPasring = value;
+				_isParsing = value;
 				OnPropertyChanged();
 			}
 		}
@@ -71,10 +71,10 @@ namespace PrideTia.ViewModel.ViewModels
 					return;
 				_result = value;
 				OnPropertyChanged();
-				// The detailed result fetched by FobarParse comes back through this setter.
+				// The detailed result fetched by Parse comes back through this setter.
 				if (value != null && value.IsShallow == true)
 				{
-					Task.Factory.StartNew(FobarParse);
+					Task.Factory.StartNew(Parse);
 				}
 			}
 		}

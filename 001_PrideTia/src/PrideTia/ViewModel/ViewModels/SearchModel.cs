@@ -27,19 +27,18 @@ namespace PrideTia.ViewModel.ViewModels
 
         private async Task<ResultsValueObject> GetResultsFromStreamingHostSearcher(IStreamingHostSearcher streamingHostSearcher)
         {
-            var tmp = new ResultsValueObject
+            var resultsValueObject = new ResultsValueObject
             {
                 Hoster = streamingHostSearcher
             };
 
             // SearchString is read at call time, so editing it mid-search changes the query sent
             // to hosts that are still to be asked.
-            var res = await streamingHostSearcher.Search(SearchString, 20);
-            foreach (var result in res)
+            foreach (var result in await streamingHostSearcher.Search(SearchString, 20))
             {
-                tmp.Results.Add(result);
+                resultsValueObject.Results.Add(result);
             }
-            return tmp;
+            return resultsValueObject;
         }
 
         /// <summary>
