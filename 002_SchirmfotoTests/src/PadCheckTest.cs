@@ -5,7 +5,7 @@ using AbSettings;
 using NUnit.Framework;
 using SchirmfotoTests.NunitTests;
 
-namespace SchirmfotoTests.AddedTests
+namespace SchirmfotoTests
 {
     [TestFixture]
     public class PadCheckTest : AbAppInitializationBaseTest

@@ -2,7 +2,7 @@ using System.Threading;
 using NUnit.Framework;
 using XDMessaging;
 
-namespace SchirmfotoTests.AddedTests
+namespace SchirmfotoTests
 {
     [TestFixture]
     public class PopupMessagingTest : AbApiTests

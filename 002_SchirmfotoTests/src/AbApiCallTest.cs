@@ -6,7 +6,7 @@ using AbApi.Models;
 using AbSettings;
 using NUnit.Framework;
 
-namespace SchirmfotoTests.AddedTests
+namespace SchirmfotoTests
 {
     [TestFixture]
     public class AbApiCallTest : AbAppInitializationBaseTest

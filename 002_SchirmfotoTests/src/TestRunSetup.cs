@@ -3,7 +3,7 @@ using System.Net.Sockets;
 using AbSettings;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
-namespace SchirmfotoTests.AddedTests
+namespace SchirmfotoTests
 {
     /// <summary>
     /// Starts the API stand-in for the MSTest run and points the API setting at it. Every other
