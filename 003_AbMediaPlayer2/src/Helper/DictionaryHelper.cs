@@ -75,8 +75,8 @@ namespace AbMediaPlayer2.Helper
                         }
                         else
                         {
-                            // The open quote closes here. For example, name="My and File" gives
-                            // name="My File".
+                            // The open quote closes here. For example, the arguments name="My, Big
+                            // and File" give name="My Big File".
                             if (commandLineArg.EndsWith("\""))
                             {
                                 var value = string.Format("{0} {1}", helperValue, commandLineArg);

@@ -21,8 +21,7 @@ namespace AbMediaPlayer2.Helper
 
         /// <summary>
         /// Frames are counted from zero and rounded. For example, 2.5 seconds at 25 fps gives frame
-        /// 63 (62.5 rounds to the even neighbour, 62, under banker's rounding? no: Math.Round gives
-        /// 62).
+        /// 62 (Math.Round rounds 62.5 to the even neighbour).
         /// </summary>
         public double GetCurrentFrame(TimeSpan currentTime)
         {

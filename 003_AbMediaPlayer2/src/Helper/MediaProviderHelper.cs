@@ -30,7 +30,7 @@ namespace AbMediaPlayer2.Helper
         /// <summary>
         /// Initialized with an empty handler so OnItemsLoaded can be invoked without a null check.
         /// </summary>
-        public event Action<ObservableCollection<MediaItem>> OnItemsLoaded = new Action<ObservableCollection<MediaItem>>((e) => { });
+        public event Action<ObservableCollection<MediaItem>> OnItemsLoaded = e => { };
 
         private CollectMediaItemsBackgroundworker bgworker;
 

@@ -322,15 +322,14 @@ namespace AbMediaPlayer2.ViewModel.ViewModels
             CurrentRuntimeSpan = new TimeSpan(0);
 
             ChangeSourceCommand = new RelayCommand(ChangeSource);
-            // The parameter name only shadows the property; can-execute reads the fields directly.
             // Play is allowed with a selection, or while playing or paused so the command can
             // resume.
-            PlayCommand = new RelayCommand(PlayMedia, (object PlayingMediaItem) => SelectedMediaItem != null || mediaPlayer.VlcMediaPlayer.State == MediaState.Playing || mediaPlayer.VlcMediaPlayer.State == MediaState.Paused);
+            PlayCommand = new RelayCommand(PlayMedia, (object param) => SelectedMediaItem != null || mediaPlayer.VlcMediaPlayer.State == MediaState.Playing || mediaPlayer.VlcMediaPlayer.State == MediaState.Paused);
             PauseCommand = new RelayCommand(PauseMedia);
             // Opening is included so a load can be cancelled before playback starts.
-            StopCommand = new RelayCommand(StopMedia, (object SelectedMediaItem) => mediaPlayer.VlcMediaPlayer.State == MediaState.Playing || mediaPlayer.VlcMediaPlayer.State == MediaState.Paused || mediaPlayer.VlcMediaPlayer.State == MediaState.Opening);
-            PreviousMediaCommand = new RelayCommand(PlayPreviousMedia, (object PlayingMediaItem) => SelectedMediaItem != null);
-            NextMediaCommand = new RelayCommand(PlayNextMedia, (object PlayingMediaItem) => SelectedMediaItem != null);
+            StopCommand = new RelayCommand(StopMedia, (object param) => mediaPlayer.VlcMediaPlayer.State == MediaState.Playing || mediaPlayer.VlcMediaPlayer.State == MediaState.Paused || mediaPlayer.VlcMediaPlayer.State == MediaState.Opening);
+            PreviousMediaCommand = new RelayCommand(PlayPreviousMedia, (object param) => SelectedMediaItem != null);
+            NextMediaCommand = new RelayCommand(PlayNextMedia, (object param) => SelectedMediaItem != null);
 
             mediaPlayer.StateChanged += PlayerStateChanged;
             mediaPlayer.IsMuteChanged += SoundMutedChangedWithCachedVolume;
@@ -480,15 +479,15 @@ namespace AbMediaPlayer2.ViewModel.ViewModels
         /// Runs when the media provider finishes loading. A null result is only logged, so the
         /// previous list, view and watchers stay in place.
         /// </summary>
-        private void MediaItemsLoaded(ObservableCollection<MediaItem> obj)
+        private void MediaItemsLoaded(ObservableCollection<MediaItem> items)
         {
-            if (obj == null)
+            if (items == null)
             {
                 Log.Instance.Error("MediaItems were null");
             }
             else
             {
-                MediaItemList = obj;
+                MediaItemList = items;
                 // The default view is shared with any binding to the same collection. The filter
                 // and the change handler are attached to the view, so they follow each new list.
                 MediaItems = CollectionViewSource.GetDefaultView(MediaItemList);
@@ -746,15 +745,14 @@ namespace AbMediaPlayer2.ViewModel.ViewModels
 
         private void ChangeSource(object param)
         {
-            System.Windows.Forms.FolderBrowserDialog openFileDlg = new System.Windows.Forms.FolderBrowserDialog()
+            System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog()
             {
                 SelectedPath = Environment.GetFolderPath(Environment.SpecialFolder.MyMusic)
             };
 
 
-            System.Windows.Forms.DialogResult result = openFileDlg.ShowDialog();
-            // The dialog result is compared by its enum name.
-            if (result.ToString().Equals("OK"))
+            System.Windows.Forms.DialogResult result = folderDialog.ShowDialog();
+            if (result == System.Windows.Forms.DialogResult.OK)
             {
                 try
                 {
@@ -762,7 +760,7 @@ namespace AbMediaPlayer2.ViewModel.ViewModels
                     // when loading completes.
                     LibraryPaths = null;
                     LibraryPaths = new String[1];
-                    LibraryPaths[0] = openFileDlg.SelectedPath;
+                    LibraryPaths[0] = folderDialog.SelectedPath;
                     IsLibraryLoading = true;
                     mediaProvider.GetMediaItemsAsync(LibraryPaths);
                 }
