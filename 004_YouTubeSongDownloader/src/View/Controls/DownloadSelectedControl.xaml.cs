@@ -50,8 +50,7 @@ public partial class DownloadSelectedControl {
 	/// is set and the list is not empty.
 	/// </summary>
 	private void Check() {
-		ObservableCollection<SongValueObject> downloadList = MainViewModel.Instance.DownloadModel.DownloadList;
-		Toggle(IsAddtionalTestValid && downloadList.Count != 0);
+		Toggle(IsAddtionalTestValid && MainViewModel.Instance.DownloadModel.DownloadList.Count != 0);
 	}
 
 	/// <summary>

@@ -42,7 +42,7 @@ public partial class NavigationButton: INotifyPropertyChanged {
 			return;
 
 		// FindResource throws when the key is missing, so an unknown LabelReference fails here.
-		object resource = this.FindResource(NavigationValueObject.LabelReference);
+		this.FindResource(NavigationValueObject.LabelReference);
 		// A resource reference rather than a copied value, so the label follows later changes to
 		// that resource.
 		RunLabel.SetResourceReference(System.Windows.Documents.Run.TextProperty, NavigationValueObject.LabelReference);

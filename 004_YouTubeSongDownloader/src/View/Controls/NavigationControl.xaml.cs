@@ -63,9 +63,9 @@ public partial class NavigationControl {
 	/// happens.
 	/// </summary>
 	private void Flash(IComparable type) {
-		foreach(NavigationValueObject i in ListBox.Items) {
-			if(Equals(i.Type, type)) {
-				i.Flash = true;
+		foreach(NavigationValueObject item in ListBox.Items) {
+			if(Equals(item.Type, type)) {
+				item.Flash = true;
 				return;
 			}
 		}

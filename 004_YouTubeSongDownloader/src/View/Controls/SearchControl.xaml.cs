@@ -30,8 +30,8 @@ namespace YouTubeSongDownloader.View.Controls
 
         private bool _isPopupOpen;
         private bool _hasUsedSearch;
-        private readonly Color _highlightBrush;
-        private readonly Color _normalBrush;
+        private readonly Color _highlightColor;
+        private readonly Color _normalColor;
         private double _tweenDuration;
         private SolidColorBrush _popupBrush;
         private bool _openPopup;
@@ -40,11 +40,11 @@ namespace YouTubeSongDownloader.View.Controls
         {
             // These lookups run before InitializeComponent, so these resources must be reachable
             // outside this control's own markup, such as in the application resources.
-            _normalBrush = (Color) FindResource("DarkestMainColor");
-            _highlightBrush = (Color) FindResource("ButtonBackgroundColor");
+            _normalColor = (Color) FindResource("DarkestMainColor");
+            _highlightColor = (Color) FindResource("ButtonBackgroundColor");
             // PopupBrush is set before the markup loads, so bindings to it see the normal colour
             // from the start.
-            PopupBrush = new SolidColorBrush(_normalBrush);
+            PopupBrush = new SolidColorBrush(_normalColor);
             InitializeComponent();
             // Wraps the inner element named "UserControl" in the markup, so this must come after
             // InitializeComponent.

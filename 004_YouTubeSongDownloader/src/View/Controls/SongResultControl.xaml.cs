@@ -85,14 +85,13 @@ namespace YouTubeSongDownloader.View.Controls
 
         private SongValueObject ConvertResult(Result result)
         {
-            var songValueObject = new SongValueObject
+            return new SongValueObject
             {
                 Duration = result.Duration,
                 Thumbnail = result.Thumbnails.Count == 0 ? new ThumbnailValueObject() : new ThumbnailValueObject {OriginUrl = result.Thumbnails[0]},
                 Title = result.Title,
                 Result = result,
             };
-            return songValueObject;
         }
 
         /// <summary>

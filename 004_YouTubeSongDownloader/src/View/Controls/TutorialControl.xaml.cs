@@ -7,7 +7,7 @@ using Artefact.Animation;
 namespace YouTubeSongDownloader.View.Controls
 {
     /// <summary>
-    ///     Interaction logic for Tutorial.xaml
+    ///     Interaction logic for TutorialControl.xaml
     /// </summary>
     public partial class TutorialControl
     {
