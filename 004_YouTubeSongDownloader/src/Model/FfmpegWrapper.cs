@@ -44,7 +44,7 @@ namespace YouTubeSongDownloader.Model
         /// Added to the exception's Data under "Extra Information" when ExecuteFfmpeg gives up.
         /// </summary>
         public string ExceptionExtraInformation { get; set; } = string.Empty;
-        public FfmpegWrapper(int audioBitrate = 160)
+        public FfmpegWrapper(int audioBitrate = (int)CodecInfo.AudioBitrate.c160kbps)
         {
             AudioBitrate = audioBitrate;
         }
@@ -227,13 +227,11 @@ namespace YouTubeSongDownloader.Model
                 }
 
                 float? transcodeTimeResult = GetTimespanBehindToken(" time=", output);
-                float result = 0;
                 // Percentage stays unchanged until a nonzero duration has been read. After that,
                 // time 90 s of a 180 s input gives 50.
                 if (transcodeTimeResult != null && _videoLength != 0)
                 {
-                    result = (((float)transcodeTimeResult / _videoLength) * 100);
-                    Percentage = result;
+                    Percentage = ((float)transcodeTimeResult / _videoLength) * 100;
                 }
             }
             catch (Exception)
@@ -418,20 +416,19 @@ namespace YouTubeSongDownloader.Model
         }
 
         /// <summary>
-        /// destinationDirectory is used as the output file path. Its extension, without the dot,
+        /// destination is used as the output file path. Its extension, without the dot,
         /// selects the target container, so it must have one or Substring(1) throws.
         /// </summary>
-        public string ConvertVideo(string destinationDirectory, CodecInfo.VideoFormatType format, string srcVideo, CodecInfo.AudioFormatType? audioFormat = null, string srcAudio = null, int width = 0)
+        public string ConvertVideo(string destination, CodecInfo.VideoFormatType format, string srcVideo, CodecInfo.AudioFormatType? audioFormat = null, string srcAudio = null, int height = 0)
         {
             FfmpegWrapperParameters arguments = new FfmpegWrapperParameters
             {
                 InputFiles = { srcVideo },
-                OutputFile = destinationDirectory,
+                OutputFile = destination,
                 AudioStreamCopyMode = FfmpegWrapperParameters.FfmpegStreamCopyMode.ExactCopy,
                 VideoStreamCopyMode = FfmpegWrapperParameters.FfmpegStreamCopyMode.ExactCopy,
             };
-            var fileExtension = Path.GetExtension(destinationDirectory).Substring(1);
-            var dstVideoFormat = new CodecInfo().GetVideoFormat(fileExtension);
+            var dstVideoFormat = new CodecInfo().GetVideoFormat(Path.GetExtension(destination).Substring(1));
             
             if (!string.IsNullOrWhiteSpace(srcAudio))
             {
@@ -488,13 +485,13 @@ namespace YouTubeSongDownloader.Model
                 }
             }
            
-            // Scaling uses a filter, which cannot run on a copied stream, so a nonzero width
+            // Scaling uses a filter, which cannot run on a copied stream, so a nonzero height
             // forces the video to be re-encoded.
-            if (width != 0)
+            if (height != 0)
             {
                 arguments.ShouldBeScaled = true;
                 arguments.VideoStreamCopyMode = FfmpegWrapperParameters.FfmpegStreamCopyMode.Convert;
-                arguments.Width = width;
+                arguments.Height = height;
             }
             // ExecuteFfmpeg has already retried by itself. This is one last attempt with MP3
             // audio, and a second failure propagates.

@@ -61,7 +61,7 @@ namespace YouTubeSongDownloaderTests
         {
             var parameters = Create("/tmp/a.m4a", Mode.Convert, Mode.ExactCopy, "/tmp/v.webm");
             parameters.ShouldBeScaled = true;
-            parameters.Width = 720;
+            parameters.Height = 720;
             Assert.AreEqual("-i \"" + Video + "\" -acodec copy -vf scale=-2:720 -qscale 0 \"" + Audio + "\"", parameters.GenerateParameters());
         }
 

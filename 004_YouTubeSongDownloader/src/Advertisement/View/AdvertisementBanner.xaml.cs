@@ -76,8 +76,7 @@ namespace YouTubeSongDownloader.Advertisement.View
                 _advertisementViewModel.Advertisements.Count == 0)
                 return;
 
-            var advertisement = _advertisementViewModel.Advertisements[0];
-            SetCurrentAdvertisement(advertisement);
+            SetCurrentAdvertisement(_advertisementViewModel.Advertisements[0]);
         }
 
         /// <summary>

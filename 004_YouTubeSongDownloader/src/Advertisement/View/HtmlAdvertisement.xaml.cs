@@ -68,11 +68,11 @@ namespace YouTubeSongDownloader.Advertisement.View
         {
             if (!_loadingHtml)
                 return;
-            PretiftyWebBrower();
+            PrettifyWebBrowser();
             _loadingHtml = false;
         }
 
-        private void PretiftyWebBrower()
+        private void PrettifyWebBrowser()
         {
             DisableError();
             SetSilent();

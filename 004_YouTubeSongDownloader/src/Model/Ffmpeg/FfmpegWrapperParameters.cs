@@ -26,7 +26,7 @@ namespace YouTubeSongDownloader.Model.Ffmpeg
 
         public bool UseAacAdtstoasc { get; set; } = false;
         public bool UseSameQuality { get; set; }
-        public int Width { get; set; }
+        public int Height { get; set; }
         public bool ShouldBeScaled { get; set; }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace YouTubeSongDownloader.Model.Ffmpeg
 
             if (ShouldBeScaled)
             {
-                parameters += "\x2D\x76\x66\x20\x73\x63\x61\x6C\x65\x3D\x2D\x32\x3A" + Width + "\x20";
+                parameters += "\x2D\x76\x66\x20\x73\x63\x61\x6C\x65\x3D\x2D\x32\x3A" + Height + "\x20";
                 // This changes the object itself: after one call with scaling, UseSameQuality
                 // stays true for later calls.
                 UseSameQuality = true;

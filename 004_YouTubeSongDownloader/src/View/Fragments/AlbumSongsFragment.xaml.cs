@@ -71,7 +71,7 @@ namespace YouTubeSongDownloader.View.Fragments
             // thread helper.
             ViewHelper.ExecuteOnGuiThread(() =>
             {
-                ((AlbumSearchReleaseViewModel)DataContext).FastFix();
+                ((AlbumSearchReleaseViewModel)DataContext).StartYouTubeSearch();
                 // The list is hidden and then shown again, so the new tracks are animated in each
                 // time.
                 SongsSlideInTabView.HideContent(SongsListBox, 0.3);

@@ -270,7 +270,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
         /// <summary>
         /// Uses the same rule as ExecuteYouTubeSearch but can be called without the command.
         /// </summary>
-        public void FastFix()
+        public void StartYouTubeSearch()
         {
             if (Tracks != null)
             {

@@ -163,7 +163,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
                     }
 
                     // Reached only when candidates were found and none was cancelled. Otherwise
-                    // the flag stays set, and ExecuteYouTubeSearch and FastFix skip the track.
+                    // the flag stays set, and ExecuteYouTubeSearch and StartYouTubeSearch skip the track.
                     IsYouTubeSearchRunning = false;
                 }
                 else
@@ -189,14 +189,14 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
             }
             searchString += _track.Title;
 
-            var dlg = new PrideTia.ViewModel.ViewModels.SearchModel
+            var searchModel = new PrideTia.ViewModel.ViewModels.SearchModel
             {
                 SearchString = searchString
             };
             
             try
             {
-                await dlg.StartSongSearch();
+                await searchModel.StartSongSearch();
             }
             catch(Exception ex)
             {
@@ -205,7 +205,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
                 return new List<SongValueObject>();
             }
             var songList = new List<SongValueObject>();
-            foreach (var result in dlg.Results)
+            foreach (var result in searchModel.Results)
             {
                 foreach (var r in result.Results)
                 {
@@ -235,9 +235,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
 
             var maxCount = Math.Min(20, ordered.Count);
 
-            var resultList = ordered.GetRange(0, maxCount);
-
-            return resultList;
+            return ordered.GetRange(0, maxCount);
         }
 
         /// <summary>
@@ -286,8 +284,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
             }
             else
             {
-                var levenshteinDistance = StringHelper.ComputeLevenshteinDistance(track.ArtistName, song.Result.Artist);
-                diff += levenshteinDistance;
+                diff += StringHelper.ComputeLevenshteinDistance(track.ArtistName, song.Result.Artist);
             }
 
             if (!string.IsNullOrWhiteSpace(song?.Result?.Title))
@@ -312,8 +309,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
             if (string.IsNullOrWhiteSpace(track.Title)) return int.MaxValue;
             if (string.IsNullOrWhiteSpace(song?.Result?.Title)) return int.MaxValue;
 
-            var levenshteinDistance = StringHelper.ComputeLevenshteinDistance(track.Title, song.Result.Title);
-            return levenshteinDistance;
+            return StringHelper.ComputeLevenshteinDistance(track.Title, song.Result.Title);
         }
 
         /// <summary>
@@ -334,9 +330,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
             // At least one second, so a track shorter than ten seconds does not divide by zero.
             var errorSeconds = Math.Max(1, durationTrackSeconds / 10);
             var durationResultSeconds = StringHelper.ParseTime(song?.Result?.Duration);
-            var result = (int)Math.Floor((double)Math.Abs(durationTrackSeconds - durationResultSeconds) / errorSeconds) * 3;
-            
-            return result;
+            return (int)Math.Floor((double)Math.Abs(durationTrackSeconds - durationResultSeconds) / errorSeconds) * 3;
         }
         #endregion
 

@@ -43,17 +43,17 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
 				_isChecked = value;
                 if (value)
                 {
-                    QuickFix();
+                    AddToDownloadList();
                 }
                 else
                 {
-                    RemoveFix();
+                    RemoveFromDownloadList();
                 }
 				OnPropertyChanged();
 			}
 		}
 
-	    private void RemoveFix()
+	    private void RemoveFromDownloadList()
 	    {
             // Detaches this item's handler before removing, so its own removal is not handled
             // again.
@@ -64,7 +64,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
             });
         }
 
-	    private void QuickFix()
+	    private void AddToDownloadList()
 	    {
 	        ViewHelper.ExecuteOnGuiThread(() =>
 	        {
@@ -88,7 +88,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
                 return;
             }
 
-            if (!notifyCollectionChangedEventArgs.OldItems.Cast<SongValueObject>().Any(newItem => newItem == this))
+            if (!notifyCollectionChangedEventArgs.OldItems.Cast<SongValueObject>().Any(oldItem => oldItem == this))
             {
                 return;
             }
@@ -159,9 +159,7 @@ namespace YouTubeSongDownloader.ViewModel.ValueObjects
 			}
 			set
 			{
-				// The object casts force a reference comparison, bypassing any == overload on
-				// Result.
-				if ((object)value == (object)_result)
+				if (value == _result)
 				{
 					return;
 				}

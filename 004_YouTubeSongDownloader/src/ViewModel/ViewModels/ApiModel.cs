@@ -51,7 +51,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
         /// </summary>
         private async void GetSongs()
         {
-            List<SongValueObject> songHtmls = new List<SongValueObject>();
+            List<SongValueObject> topDownloads = new List<SongValueObject>();
 
             try
             {
@@ -59,7 +59,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
 
                 foreach (TopTenSong song in songs.TopTenSongs)
                 {
-                    songHtmls.Add(new SongValueObject
+                    topDownloads.Add(new SongValueObject
                     {
                         Result = new Result
                         {
@@ -69,7 +69,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                         Title = song.Title,
                         Thumbnail = new ThumbnailValueObject
                         {
-                            Image = await FetchBitmao(new Uri(song.CoverArt))
+                            Image = await FetchBitmap(new Uri(song.CoverArt))
                         },
                     });
                 }
@@ -77,7 +77,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                 // TopDownloads is bound to the UI, so it is assigned on the GUI thread.
                 ViewHelper.ExecuteOnGuiThread(() =>
                 {
-                    TopDownloads = songHtmls;
+                    TopDownloads = topDownloads;
                 });
             }
 
@@ -102,10 +102,10 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
             return JsonConvert.DeserializeObject<TopSongs>(response);
         }
 
-        private static async Task<BitmapImage> FetchBitmao(Uri uri)
+        private static async Task<BitmapImage> FetchBitmap(Uri uri)
         {
             // The image is built on a pool thread. Freezing it lets the UI thread read it.
-            BitmapImage song = await Task.Factory.StartNew(() =>
+            return await Task.Factory.StartNew(() =>
             {
                 string tempImageLocation = Path.Combine(Path.GetTempPath(), Path.GetTempFileName());
                 using (WebClient wc = new WebClient())
@@ -125,8 +125,6 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                 bitmapImage.Freeze();
                 return bitmapImage;
             });
-
-            return song;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -38,13 +38,13 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
 
         #region Resource keys
 
-        private const string Settings = "DownloadList.xml";
+        private const string DownloadListFileName = "DownloadList.xml";
         private const string StatusPreParse = "YouTubeSongDownloader.Download.Status.Pre.Parse";
         private const string StatusPostCopy = "YouTubeSongDownloader.Download.Status.Post.CopyFile";
         private const string ContainerFormatM3U8 = ".m3u8";
         private const string ThumbnailFolder = "Thumbnail Cache";
         private const string DownloadCacheFolderName = "Download Cache";
-        private const string DownloadState = "DownloadState.xml";
+        private const string DownloadStateFileName = "DownloadState.xml";
 
         #endregion Resource keys
 
@@ -157,8 +157,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                     }
                     else
                     {
-                        var tmpAudio = GetAudioFromDownloadItemValueObject(item);
-                        audioFile = tmpAudio;
+                        audioFile = GetAudioFromDownloadItemValueObject(item);
                     }
 
                     if (AudioHasToBeConverted(item, audioFile))
@@ -487,11 +486,11 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
         private bool TransferFile(DownloadItemValueObject item, string fileDestination)
         {
             var targetLocation = item.PostProcessValueObject.AudioTargetLocation;
-            foreach (CodecInfo.VideoFormatType audioFormat in Enum.GetValues(typeof(CodecInfo.VideoFormatType)))
+            foreach (CodecInfo.VideoFormatType videoFormat in Enum.GetValues(typeof(CodecInfo.VideoFormatType)))
             {
-                if (audioFormat != CodecInfo.VideoFormatType.Unknown && audioFormat != CodecInfo.VideoFormatType.None)
+                if (videoFormat != CodecInfo.VideoFormatType.Unknown && videoFormat != CodecInfo.VideoFormatType.None)
                 {
-                    if (fileDestination.EndsWith(VideoFormatValueObject.GetFileExtension(audioFormat)))
+                    if (fileDestination.EndsWith(VideoFormatValueObject.GetFileExtension(videoFormat)))
                     {
                         targetLocation = item.PostProcessValueObject.VideoTargetLocation;
                         break;
@@ -742,8 +741,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                     PreferredVideoFormat = item.PostProcessValueObject.VideoFormat.FileExtension,
                     PreferredHeight = item.PostProcessValueObject.Resolution.Height
                 };
-                var song = item.SongValueObject;
-                song.Result = await Task<Result>.Factory.StartNew(() =>
+                item.SongValueObject.Result = await Task<Result>.Factory.StartNew(() =>
                 {
                     return wrapper.GetResultsForUrl(item.SongValueObject.Result.WebpageUrl, option);
                 });
@@ -823,12 +821,12 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
         /// <summary>
         /// All storage paths are rebuilt on each access from the application's storage directory.
         /// </summary>
-        private static string _storagePath
+        private static string DownloadListFilePath
         {
             get
             {
                 var path = XmlModelStorer.GetStoragePath(AbstractApplication.Information);
-                return  ZlpPathHelper.Combine(path, Settings);
+                return  ZlpPathHelper.Combine(path, DownloadListFileName);
             }
         }
 
@@ -837,8 +835,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
             get
             {
                 var path = XmlModelStorer.GetStoragePath(AbstractApplication.Information);
-                var folderPath = ZlpPathHelper.Combine(path, DownloadCacheFolderName);
-                return folderPath;
+                return ZlpPathHelper.Combine(path, DownloadCacheFolderName);
             }
         }
 
@@ -847,18 +844,17 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
             get
             {
                 var path = XmlModelStorer.GetStoragePath(AbstractApplication.Information);
-                var folderPath = ZlpPathHelper.Combine(path, ThumbnailFolder);
-                return folderPath;
+                return ZlpPathHelper.Combine(path, ThumbnailFolder);
             }
         }
 
 
-        private static string DownloadListPath
+        private static string DownloadStateFilePath
         {
             get
             {
                 var dataPath = XmlModelStorer.GetStoragePath(AbstractApplication.Information);
-                return ZlpPathHelper.Combine(dataPath, DownloadState);
+                return ZlpPathHelper.Combine(dataPath, DownloadStateFileName);
             }
         }
         #endregion
@@ -891,13 +887,13 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
         private void FetchDownloadModel()
         {
             StreamReader reader = null;
-            if (!ZlpIOHelper.FileExists(_storagePath))
+            if (!ZlpIOHelper.FileExists(DownloadListFilePath))
             {
                 return;
             }
             try
             {
-                var fileStream = new FileStream(ZlpIOHelper.CreateFileHandle(_storagePath,
+                var fileStream = new FileStream(ZlpIOHelper.CreateFileHandle(DownloadListFilePath,
                     ZetaLongPaths.Native.CreationDisposition.OpenExisting,
                     ZetaLongPaths.Native.FileAccess.GenericRead,
                     ZetaLongPaths.Native.FileShare.Read), System.IO.FileAccess.Read);
@@ -932,7 +928,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
             {
                 AbDownloader.ProtocolHandler.HttpHandlerSettings.Instance.MaxErrors = -1;
             }
-            if (!File.Exists(DownloadListPath))
+            if (!File.Exists(DownloadStateFilePath))
             {
                 _downloadManager = new DownloadManager();
                 Initialised();
@@ -1015,7 +1011,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                 {
                     _downloadManager.DownloadItems.Remove(item);
                 }
-                DownloadStateSerializer.Serialize(_downloadManager, DownloadListPath);
+                DownloadStateSerializer.Serialize(_downloadManager, DownloadStateFilePath);
             }
             catch (Exception)
             {

@@ -69,7 +69,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
         /// Prefers a format with both video and audio, then audio only, then the first listed. -1
         /// means no such format. Format stays null when Formats is empty.
         /// </summary>
-        private void SetDefaultFromt()
+        private void SetDefaultFormat()
         {
             if (Result.BestVideoFormatWithAudio != -1)
                 Format = Result.Formats[Result.BestVideoFormatWithAudio];
@@ -128,7 +128,7 @@ namespace YouTubeSongDownloader.ViewModel.ViewModels
                 if (_result.IsShallow)
                     System.Threading.Tasks.Task.Factory.StartNew(() => Parse());
                 else
-                    SetDefaultFromt();
+                    SetDefaultFormat();
 
                 OnPropertyChanged();
             }
