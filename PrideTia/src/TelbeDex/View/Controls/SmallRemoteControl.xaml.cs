@@ -23,7 +23,7 @@ namespace TelbeDex.View.Controls
         }
 
         /// <summary>
-        /// Only a visible player sounds (004 shows one view model in a full and a mini player):
+        /// Only a visible player sounds (YouTubeSongDownloader shows one view model in a full and a mini player):
         /// a hidden one pauses and leaves the model playing; shown again, it goes on from the
         /// model's progress.
         /// </summary>
