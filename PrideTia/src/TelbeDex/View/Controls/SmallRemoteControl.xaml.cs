@@ -23,9 +23,9 @@ namespace TelbeDex.View.Controls
         }
 
         /// <summary>
-        /// Only a visible player sounds (YouTubeSongDownloader shows one view model in a full and a mini player):
-        /// a hidden one pauses and leaves the model playing; shown again, it goes on from the
-        /// model's progress.
+        /// Only a visible player sounds (YouTubeSongDownloader shows one view model in a full and a
+        /// mini player): a hidden one pauses and leaves the model playing; shown again, it goes on
+        /// from the model's progress.
         /// </summary>
         private void OnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
