@@ -8,7 +8,7 @@ using NUnit.Framework;
 namespace AbMediaPlayer2Tests
 {
     /// <summary>
-    /// The file-added job: MediaViewModel hands each path its folder watcher reports to
+    /// A file added to a library folder: MediaViewModel hands each path its folder watcher reports to
     /// FileHandlingService.AddIdleItem, which raises AddMediaItemEvent (within 5 s) once the file
     /// can be read.
     /// </summary>

@@ -11,7 +11,7 @@ using NUnit.Framework;
 namespace AbMediaPlayer2Tests
 {
     /// <summary>
-    /// The library scan job: MediaProviderHelper.GetMediaItemsAsync, as MediaViewModel starts it,
+    /// The library scan: MediaProviderHelper.GetMediaItemsAsync, as MediaViewModel starts it,
     /// on a folder of real files.
     /// </summary>
     [TestFixture]
