@@ -8,9 +8,9 @@ using NUnit.Framework;
 namespace AbMediaPlayer2Tests
 {
     /// <summary>
-    /// A file added to a library folder: MediaViewModel hands each path its folder watcher reports to
-    /// FileHandlingService.AddIdleItem, which raises AddMediaItemEvent (within 5 s) once the file
-    /// can be read.
+    /// A file added to a library folder: MediaViewModel hands each path its folder watcher reports
+    /// to FileHandlingService.AddIdleItem, which raises AddMediaItemEvent (within 5 s) once the
+    /// file can be read.
     /// </summary>
     [TestFixture]
     public class FileAddedTests
